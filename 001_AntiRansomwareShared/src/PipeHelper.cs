@@ -1,0 +1,39 @@
+using System.IO;
+using System.IO.Pipes;
+
+namespace AntiRansomware.Shared
+{
+    public class PipeHelper
+    {
+        public const string bringToFront = "BringToFront";
+        public const string AntiRansomwarePipeName = "ARPipe";
+        public const string AntiRansomwareWatcherPipeName = "ARWPipe";
+
+
+        public static void SendBringToFrontSignal()
+        {
+            // Connect() with no timeout blocks until the main app's pipe server accepts, so this
+            // call hangs if that app is not running.
+            NamedPipeClientStream pipeClient = new NamedPipeClientStream(AntiRansomwarePipeName);
+            pipeClient.Connect();            
+            var sw = new StreamWriter(pipeClient);
+            string stopMessage = bringToFront;
+            sw.WriteLine(stopMessage);
+            sw.Flush();
+            return;
+        }
+
+        public static void SendStopSignal(string stopCode, string pid)
+        {
+            NamedPipeClientStream pipeClient = new NamedPipeClientStream(AntiRansomwareWatcherPipeName);
+            pipeClient.Connect();            
+            var sw = new StreamWriter(pipeClient);
+            // The watcher receives the pid immediately followed by the stop code on one line, with
+            // no separator between them.
+            string stopMessage = pid + stopCode;
+            sw.WriteLine(stopMessage);
+            sw.Flush();
+            return;
+        }
+    }
+}

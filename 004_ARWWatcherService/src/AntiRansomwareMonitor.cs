@@ -1,0 +1,153 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Timers;
+using Microsoft.Win32;
+using WUApiLib;
+
+namespace ARWWatcherService
+{
+    public class AntiRansomwareMonitor : IDisposable
+    {
+        private static bool _windowsIsShutingdown;
+        private static bool _lostAntiRansomwareConnection;
+        private Action<string> _logaction;
+        private SessionEndingEventHandler _sessionEndingEventHandler;
+        private SessionSwitchEventHandler _sessionSwitchEventHandler;
+        private SessionEndedEventHandler _sessionEndedEventHandler;
+        private EventHandler _eventHandler;
+
+        public void Start(string pId,string antiRansomwareExecutablePath, string antiRansomwareProcessName, CancellationToken token,Action<string>  logAction)
+        {
+            _logaction = logAction;
+            _windowsIsShutingdown = false;
+            AttachWindowsEvents();
+            try
+            {
+                while (!token.IsCancellationRequested)
+                {
+                    var proname = Process.GetProcessesByName(antiRansomwareProcessName);
+                    var systemInfo = (SystemInformation)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("C01B9BA0-BEA7-41BA-B604-D0A36F469133")));
+
+                    if (!systemInfo.RebootRequired && !_windowsIsShutingdown)
+                    {
+                        if (proname.Length == 0 ||
+                            proname.All(ar => ar.Id != int.Parse(pId)))
+                        {
+                            logAction.Invoke("proname.Length == 0:" + (proname.Length == 0));
+                            if (proname.Length != 0)
+                            {
+                                logAction.Invoke("proname[0].Id != int.Parse(pId):" + proname[0].Id);
+                            }
+
+                            logAction.Invoke("Not-Ok");
+                            SwitchToSafeModeIfWindowsIsNotShuttingDown(antiRansomwareExecutablePath,logAction,token);
+
+                            Thread.Sleep(2000);
+                            continue;
+                        }
+                    }
+
+                    if (_lostAntiRansomwareConnection)
+                    {
+                        logAction.Invoke("reset WindowsRuntimeModeProxy");
+                        AntiRansomware.Shared.WindowsRuntimeModelHelper.WindowsRuntimeModeProxy.ReveserAllChangesToDefault(logAction, false);
+                        _lostAntiRansomwareConnection = false;
+                    }
+                    Thread.Sleep(2000);
+                }
+                logAction.Invoke("Stop watching");
+                
+            }
+            catch (Exception ex)
+            {
+                logAction.Invoke(ex.Message);
+            }
+
+            DetachWindowsEvents();
+        }
+
+        private void SwitchToSafeModeIfWindowsIsNotShuttingDown(string antiRansomwareExecutablePath, Action<string> logAction, CancellationToken token)
+        {
+            logAction.Invoke("waitforWindowsShutDownTime");
+
+            int waitforWindowsShutDownTime = 10000;
+            while (waitforWindowsShutDownTime>0 && !_windowsIsShutingdown && !token.IsCancellationRequested)
+            {
+                waitforWindowsShutDownTime -= 100;
+                Thread.Sleep(100);
+            }
+
+            if (_windowsIsShutingdown || token.IsCancellationRequested)
+            {
+                logAction.Invoke("False alarm windows is shutting down.");
+                return;
+            }
+
+            _lostAntiRansomwareConnection = true;
+
+            logAction.Invoke("_windowsIsShutingdown = false");
+            AntiRansomware.Shared.WindowsRuntimeModelHelper.WindowsRuntimeModeProxy.ShutdownToSafemode(antiRansomwareExecutablePath, t => { logAction.Invoke(t); });
+
+          
+        }
+
+        private void AttachWindowsEvents()
+        {
+            _sessionEndingEventHandler = new SessionEndingEventHandler(SystemEventsOnSessionEnding);
+            _sessionSwitchEventHandler = new SessionSwitchEventHandler(SystemEventsOnSessionSwitch);
+            _sessionEndedEventHandler = new SessionEndedEventHandler(SystemEventsOnSessionEnded);
+            _eventHandler = new EventHandler(SystemEvents_EventsThreadShutdown);
+            SystemEvents.SessionEnding += _sessionEndingEventHandler;
+            SystemEvents.SessionSwitch += _sessionSwitchEventHandler;
+            SystemEvents.SessionEnded += _sessionEndedEventHandler;
+            SystemEvents.EventsThreadShutdown += _eventHandler;
+        }
+
+        private void SystemEvents_EventsThreadShutdown(object sender, EventArgs e)
+        {
+            _logaction.Invoke("WindowsShutsDown - SystemEvents_EventsThreadShutdown");
+            WindowsShutsDown();
+        }
+
+        private void DetachWindowsEvents()
+        {
+            SystemEvents.SessionEnding -= _sessionEndingEventHandler;
+            SystemEvents.SessionSwitch -= _sessionSwitchEventHandler;
+            SystemEvents.SessionEnded -= _sessionEndedEventHandler;
+            SystemEvents.EventsThreadShutdown -= _eventHandler;
+        }
+        private void SystemEventsOnSessionEnded(object sender, SessionEndedEventArgs e)
+        {
+            _logaction.Invoke("WindowsShutsDown - SystemEventsOnSessionEnded");
+            WindowsShutsDown();
+        }
+
+        private void SystemEventsOnSessionSwitch(object sender, SessionSwitchEventArgs e)
+        {
+            _logaction.Invoke("WindowsShutsDown - SystemEventsOnSessionSwitch");
+            WindowsShutsDown();
+        }
+
+        private void SystemEventsOnSessionEnding(object sender, SessionEndingEventArgs e)
+        {
+            _logaction.Invoke("WindowsShutsDown - SystemEventsOnSessionEnding");
+            WindowsShutsDown();
+        }
+
+        public void Dispose()
+        {
+            DetachWindowsEvents();
+        }
+
+        private void WindowsShutsDown()
+        {
+            _logaction.Invoke("WindowsShutsDown");
+            _windowsIsShutingdown = true;
+        }
+
+     
+    }
+}

@@ -1,0 +1,9 @@
+namespace AntiRansomware.Events
+{
+    /// <summary>
+    /// Message asking the shell to show the explanation view.
+    /// </summary>
+    public class ActivateExplanationViewEvent
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace AntiRansomware.Events
+{
+    /// <summary>
+    /// Signals that app settings changed; it carries no details.
+    /// </summary>
+    public class AppSettingsChangedEvent
+    {
+    }
+}

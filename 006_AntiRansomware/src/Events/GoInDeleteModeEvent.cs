@@ -1,0 +1,9 @@
+namespace AntiRansomware.Events
+{
+    /// <summary>
+    /// Message that switches the view into delete mode.
+    /// </summary>
+    public class GoInDeleteModeEvent
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace AntiRansomware.Events
+{
+    /// <summary>
+    /// Reports the whitelist version and whether it was actually refreshed or already current.
+    /// </summary>
+    public class ObbebexWhitelistRefreshedEvent
+    {
+        public ObbebexWhitelistRefreshedEvent(Version version, bool wasrefreshed)
+        {
+            Version = version;
+            WasRefreshed = wasrefreshed;
+        }
+
+        public Version Version { get; }
+
+        public bool WasRefreshed { get; }
+    }
+}

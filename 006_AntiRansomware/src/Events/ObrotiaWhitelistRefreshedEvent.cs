@@ -1,0 +1,21 @@
+using System;
+
+namespace AntiRansomware.Events
+{
+  /// <summary>
+  /// WasRefreshed means a newer version than the stored one arrived.
+  /// </summary>
+  public class ObrotiaWhitelistRefreshedEvent
+  {
+    public ObrotiaWhitelistRefreshedEvent(Version version,
+                                            bool wasrefreshed)
+    {
+      Version = version;
+      WasRefreshed = wasrefreshed;
+    }
+
+    public Version Version { get; }
+
+    public bool WasRefreshed { get; }
+  }
+}

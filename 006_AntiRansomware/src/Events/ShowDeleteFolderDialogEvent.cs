@@ -1,0 +1,15 @@
+namespace AntiRansomware.Events
+{
+    /// <summary>
+    /// Carries the name of the folder to delete.
+    /// </summary>
+    public class ShowDeleteFolderDialogEvent
+    {
+        public string FolderName { get; }
+
+        public ShowDeleteFolderDialogEvent(string folderName)
+        {
+            FolderName = folderName;
+        }
+    }
+}

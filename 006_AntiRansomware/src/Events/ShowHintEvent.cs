@@ -1,0 +1,9 @@
+namespace AntiRansomware.Events
+{
+    /// <summary>
+    /// Message asking for a hint notice to be shown.
+    /// </summary>
+    public class ShowHintEvent
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace AntiRansomware.Events
+{
+    /// <summary>
+    /// Signals that the whitelist changed.
+    /// </summary>
+    public class WhiteListChangedEvent
+    {
+    }
+}

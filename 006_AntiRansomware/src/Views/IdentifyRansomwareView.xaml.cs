@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace AntiRansomware.Views
+{
+    /// <summary>
+    /// Interaktionslogik für IdentifyRansomwareView.xaml
+    /// </summary>
+    public partial class IdentifyRansomwareView : UserControl
+    {
+        public IdentifyRansomwareView()
+        {
+        }
+    }
+}

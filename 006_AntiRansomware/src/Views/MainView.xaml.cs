@@ -1,0 +1,12 @@
+namespace AntiRansomware.Views
+{
+    /// <summary>
+    ///     Interaktionslogik für MainView.xaml
+    /// </summary>
+    public partial class MainView
+    {
+        public MainView()
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace AntiRansomware.Views
+{
+    /// <summary>
+    /// Interaktionslogik für PauseView.xaml
+    /// </summary>
+    public partial class PauseView : UserControl
+    {
+        public PauseView()
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace AntiRansomware.Views
+{
+    /// <summary>
+    /// Interaktionslogik für UseYoureVirusScannerView.xaml
+    /// </summary>
+    public partial class UseYoureVirusScannerView : UserControl
+    {
+        public UseYoureVirusScannerView()
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace AntiRansomware.Views
+{
+    /// <summary>
+    /// Interaktionslogik für ViewSwitchView.xaml
+    /// </summary>
+    public partial class ViewSwitchView : UserControl
+    {
+        public ViewSwitchView()
+        {
+        }
+    }
+}
