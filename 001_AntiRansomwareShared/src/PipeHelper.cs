@@ -25,7 +25,7 @@ namespace AntiRansomware.Shared
 
         public static void SendStopSignal(string stopCode, string pid)
         {
-            NamedPipeClientStream pipeClient = new NamedPipeClientStream(AntiRansomwareWatcherPipeName);
+            using NamedPipeClientStream pipeClient = new NamedPipeClientStream(AntiRansomwareWatcherPipeName);
             pipeClient.Connect();            
             var sw = new StreamWriter(pipeClient);
             // The watcher receives the pid immediately followed by the stop code on one line, with

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 /// Contract for the logging component; the shown members do not say whether Startup must run before
 /// the write methods or Flush.
 /// </summary>
-internal interface IAbLogger
+public interface IAbLogger
 {
     string Target { get; }
 

@@ -87,6 +87,8 @@ namespace ARWWatcherService
         {
             Task.Factory.StartNew(() =>
             {
+                // A new server waits for the next client once one has gone without the stop code.
+                while (true)
                 using (var srv = new NamedPipeServerStream("ARWPipe"))
                 {
                     srv.WaitForConnection();
@@ -97,6 +99,7 @@ namespace ARWWatcherService
                             while (true)
                             {
                                 String request = reqS.ReadLine();
+                                if (request == null) break;
                                 WriteEventlogMessage("Check" + _pid);
                                 if (request == _pid + _stopCode)
                                 {

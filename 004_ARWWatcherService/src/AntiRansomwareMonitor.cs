@@ -53,7 +53,7 @@ namespace ARWWatcherService
                     if (_lostAntiRansomwareConnection)
                     {
                         logAction.Invoke("reset WindowsRuntimeModeProxy");
-                        AntiRansomware.Shared.WindowsRuntimeModelHelper.WindowsRuntimeModeProxy.ReveserAllChangesToDefault(logAction, false);
+                        AntiRansomware.Shared.WindowsRuntimeModelHelper.WindowsRuntimeModeProxy.ReverseAllChangesToDefault(logAction, false);
                         _lostAntiRansomwareConnection = false;
                     }
                     Thread.Sleep(2000);

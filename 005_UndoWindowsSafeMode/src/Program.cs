@@ -10,7 +10,7 @@ namespace UndoWindowsSafeMode
             WriteEventlogMessage("UndoWindowsSafeMode:Start switch to windows-normal-mode");
             // Start and end entries bracket the reversal, so an event log showing only the start
             // entry means the reversal threw or never returned.
-            WindowsRuntimeModeProxy.ReveserAllChangesToDefault((WriteEventlogMessage), true);
+            WindowsRuntimeModeProxy.ReverseAllChangesToDefault((WriteEventlogMessage), true);
             WriteEventlogMessage("UndoWindowsSafeMode:End switch to windows-normal-mode");
         }
 
