@@ -1,9 +1,6 @@
 using AbDefault;
-using AbDefault.Interfaces;
-using AbDefault.View.Controls.Dialogs;
 using AbGui.Controls.Dialogs.AbMessageBox;
 using AbGui.Controls.Dialogs.AbMessageBox.Enums;
-using AbGui.Controls.TaskDialog;
 using AntiRansomware.ABCoreViewsNoMVVM;
 using AntiRansomware.Events;
 using Caliburn.Micro;

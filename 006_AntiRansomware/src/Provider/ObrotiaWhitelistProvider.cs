@@ -60,13 +60,13 @@ namespace AntiRansomware.Provider
     private void RefreshObrotiaWhitelist()
     {
       // Read before saving, so the comparison below is against the previous stored version.
-      var currentVersion = _whiteListProvider.GetObrotiaWhitelistVersion();
+      var currentVersion = _whiteListProvider.GetObbebexWhitelistVersion();
       var currentWhiteList = ObrotiaWhitelistRepository.GetCurrentWhiteList();
       if (currentWhiteList != null)
       {
         // A failed download leaves the stored list and UI untouched, and the next attempt is 8
         // hours later.
-        _whiteListProvider.SaveObrotiaWhiteList(currentWhiteList);
+        _whiteListProvider.SaveObbebexWhiteList(currentWhiteList);
         // The flag is true only for a strictly newer version; the list is saved and announced
         // either way.
         _eventAggregator.PublishOnUIThread(new ObrotiaWhitelistRefreshedEvent(currentWhiteList.Version, currentWhiteList.Version > currentVersion));

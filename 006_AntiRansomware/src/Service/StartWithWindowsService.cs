@@ -1,5 +1,4 @@
 using AbAutostartManager;
-using AbAutostartManager.Enum;
 using AbAutostartManager.Model;
 using AbCommons.Helper;
 using AntiRansomware.Events;

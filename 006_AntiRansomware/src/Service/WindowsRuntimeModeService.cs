@@ -30,5 +30,11 @@ namespace AntiRansomware.Service
             // Restart into safe mode, with the launcher path passed and progress logged as info.
             WindowsRuntimeModeProxy.ShutdownToSafemode(ApplicationPathHelper.GetAbLauncherPath(AbDefault.AbstractApplication.AppInformation, true), AbDefault.AbstractApplication.Log.Info);
         }
+
+        public void Handle(SwitchToWindowsRuntimeNormalModeEvent message)
+        {
+            // Back to normal mode: safe-mode boot and startup entry reverted, then a reboot.
+            WindowsRuntimeModeProxy.ReverseAllChangesToDefault(AbDefault.AbstractApplication.Log.Info, true);
+        }
     }
 }

@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using AbCommons.Extensions;
 using AbCommons.ViewModels;
 using AbLanguage.Model;
 using AntiRansomware.ABCoreViewsNoMVVM;
@@ -17,6 +16,7 @@ using AntiRansomware.Model;
 using AntiRansomware.Properties;
 using AntiRansomware.Provider;
 using AntiRansomware.Service;
+using AntiRansomware.Shared.WindowsRuntimeModelHelper;
 using Caliburn.Micro;
 
 namespace AntiRansomware.ViewModels
@@ -412,6 +412,24 @@ namespace AntiRansomware.ViewModels
 
             // Published last, after every view model has subscribed in its Initialise call.
             _eventAggregator.PublishOnUIThread(new ShowHintEvent());
+        }
+
+        /// <summary>
+        /// Safe mode starts the help pages and the changed-files scan, and reverts the safe-mode
+        /// boot without a reboot, so the next start is a normal one.
+        /// </summary>
+        private void InitialiseSafeMode()
+        {
+            _fileSystemScanService.Initialise();
+            _safeModeViewModel.Initialise();
+            _whySafeModeViewModel.Initialise();
+            _whatCanIDoViewModel.Initialise();
+            _useYoureVirusScannerViewModel.Initialise();
+            _safeYourDataViewModel.Initialise();
+            _identifyRansomwareViewModel.Initialise();
+            _changedFilesViewModel.Initialise();
+
+            WindowsRuntimeModeProxy.ReverseAllChangesToDefault(AbDefault.AbstractApplication.Log.Debug, false);
         }
 
         private void Language_LanguageChanged(LanguageMeta newLanguage)

@@ -1,5 +1,4 @@
 using System;
-using AbCommons.Helpers;
 using AbCommons.ViewModels;
 using AntiRansomware.Events;
 using Caliburn.Micro;

@@ -1,5 +1,5 @@
-using AlbeLix.ViewModels;
-using MinoDor;
+using AbCommons.ViewModels;
+using AbDefault;
 using AntiRansomware.Events;
 using AntiRansomware.Model;
 using Caliburn.Micro;

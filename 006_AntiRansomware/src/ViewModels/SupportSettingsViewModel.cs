@@ -1,7 +1,6 @@
-using AlbeLix.Interfaces;
-using MinoDor;
-using MinoDor.ViewModel.ViewModels.Settings;
-using PrinoTia;
+using AbDefault;
+using AbDefault.ViewModel.ViewModels.Settings;
+using AbRegistration;
 using AntiRansomware.Repository;
 
 namespace AntiRansomware.ViewModels
@@ -13,7 +12,7 @@ namespace AntiRansomware.ViewModels
     public class SupportSettingsViewModel : SettingsViewModelBase
     {
         public SupportSettingsViewModel() : base(AbstractApplication.AppInformation, App.Settings,
-            AbstractApplication.Log, AbstractApplication.Language, PrinoTiaFacade.GetUserEmail())
+            AbstractApplication.Log, AbstractApplication.Language, AbRegistrationFacade.GetUserEmail())
         {
             // The user whitelist file is attached so it is sent along with the log files.
             this.SetAdditionalLogfiles();

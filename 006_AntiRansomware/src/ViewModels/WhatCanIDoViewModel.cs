@@ -1,4 +1,4 @@
-using AlbeLix.ViewModels;
+using AbCommons.ViewModels;
 using AntiRansomware.Events;
 using AntiRansomware.Model;
 using Caliburn.Micro;

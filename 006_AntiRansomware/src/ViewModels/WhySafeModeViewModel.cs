@@ -1,4 +1,4 @@
-using AlbeLix.ViewModels;
+using AbCommons.ViewModels;
 using AntiRansomware.Events;
 using Caliburn.Micro;
 using System;

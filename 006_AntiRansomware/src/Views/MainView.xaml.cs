@@ -7,6 +7,7 @@ namespace AntiRansomware.Views
     {
         public MainView()
         {
+            InitializeComponent();
         }
     }
 }

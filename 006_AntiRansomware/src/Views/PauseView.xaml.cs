@@ -1,3 +1,5 @@
+using AntiRansomware.ViewModels;
+using System;
 using System.Windows.Controls;
 
 namespace AntiRansomware.Views
@@ -9,6 +11,29 @@ namespace AntiRansomware.Views
     {
         public PauseView()
         {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        ///     This event in invoked when the user selects the open duration
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void BreakDurationCombobox_DropDownOpened(object sender, EventArgs e)
+        {
+            // The sender is the combo box, so the view is this one.
+            PauseView view = this;
+
+            if(view != null)
+            {
+                // A DataContext other than a PauseViewModel leaves TimeSelected untouched.
+                PauseViewModel model = (view.DataContext as PauseViewModel);
+
+                if(model != null)
+                {
+                    model.TimeSelected = true;
+                }
+            }
         }
     }
 }

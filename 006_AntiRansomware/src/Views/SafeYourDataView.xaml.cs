@@ -9,6 +9,7 @@ namespace AntiRansomware.Views
     {
         public SafeYourDataView()
         {
+            InitializeComponent();
         }
     }
 }

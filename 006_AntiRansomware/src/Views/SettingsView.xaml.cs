@@ -10,6 +10,7 @@ namespace AntiRansomware.Views
     {
         public SettingsView()
         {
+            InitializeComponent();
         }
     }
 }

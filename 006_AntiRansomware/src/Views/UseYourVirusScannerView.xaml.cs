@@ -9,6 +9,7 @@ namespace AntiRansomware.Views
     {
         public UseYoureVirusScannerView()
         {
+            InitializeComponent();
         }
     }
 }

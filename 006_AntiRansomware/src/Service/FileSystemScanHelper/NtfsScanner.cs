@@ -231,18 +231,18 @@ namespace AntiRansomware.Service.FileSystemScanHelper
                     {
 
                         {
-                            if (attribute.AttributeType == MftFileAttributes.AttributeFilename)
+                            if (attribute.AttributeType == MftAttributeType.FileName)
                             {
                                 var subOffset0 = firstAttributeOffset;
                                 AddFileAttributeInformationsToEntry(subOffset0,
                                     mftEntry, f);
                             }
-                            else if (attribute.AttributeType == MftFileAttributes.AttributeStandardInformation)
+                            else if (attribute.AttributeType == MftAttributeType.StandardInformation)
                             {
                                 var subOffset1 = firstAttributeOffset;
                                 AddStandardInformationToEntry(subOffset1, mftEntry, f);
                             }
-                            else if (attribute.AttributeType == MftFileAttributes.AttributeData)
+                            else if (attribute.AttributeType == MftAttributeType.Data)
                             {
                                 var subOffset2 = firstAttributeOffset;
                                 AddDataAttributeInformationsToEntry(subOffset2, mftEntry, bytesPerCluster, f);

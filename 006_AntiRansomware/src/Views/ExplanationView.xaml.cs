@@ -1,23 +1,21 @@
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media.Effects;
 
-namespace AntiRansomware.View.Views.SafeMode
+namespace AntiRansomware.Views
 {
     /// <summary>
-    ///     Interaction logic for ChangedFilesView.xaml
+    /// Interaktionslogik für ExplanationView.xaml
     /// </summary>
-    public partial class ChangedFilesView : UserControl
+    public partial class ExplanationView : UserControl
     {
-        #region construction and destruction
-
         /// <summary>
         ///     Default constructor
         /// </summary>
-        public ChangedFilesView()
+        public ExplanationView()
         {
             // Loads the layout from the XAML; named elements stay null until this has run.
             InitializeComponent();
         }
-
-        #endregion
     }
 }

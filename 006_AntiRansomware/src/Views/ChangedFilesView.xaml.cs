@@ -1,18 +1,18 @@
 using System.Windows.Controls;
 
-namespace AntiRansomware.View.Views.SafeMode
+namespace AntiRansomware.Views
 {
     /// <summary>
-    ///     Interaction logic for WhatCanIDoView.xaml
+    ///     Interaction logic for ChangedFilesView.xaml
     /// </summary>
-    public partial class WhatCanIDoView : UserControl
+    public partial class ChangedFilesView : UserControl
     {
         #region construction and destruction
 
         /// <summary>
         ///     Default constructor
         /// </summary>
-        public WhatCanIDoView()
+        public ChangedFilesView()
         {
             // Loads the layout from the XAML; named elements stay null until this has run.
             InitializeComponent();

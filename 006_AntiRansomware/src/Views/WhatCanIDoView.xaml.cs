@@ -1,21 +1,23 @@
-using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Effects;
 
-namespace AntiRansomware.View.Views
+namespace AntiRansomware.Views
 {
     /// <summary>
-    /// Interaktionslogik für ExplanationView.xaml
+    ///     Interaction logic for WhatCanIDoView.xaml
     /// </summary>
-    public partial class ExplanationView : UserControl
+    public partial class WhatCanIDoView : UserControl
     {
+        #region construction and destruction
+
         /// <summary>
         ///     Default constructor
         /// </summary>
-        public ExplanationView()
+        public WhatCanIDoView()
         {
             // Loads the layout from the XAML; named elements stay null until this has run.
             InitializeComponent();
         }
+
+        #endregion
     }
 }
