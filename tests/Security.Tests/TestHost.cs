@@ -2,6 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using AbCommons.Models;
+using AbDefault;
+using AntiRansomware.Model;
 using Microsoft.Win32;
 using Xunit;
 
@@ -25,6 +28,15 @@ namespace Security.Tests
             Environment.SetEnvironmentVariable("STUB_STATE_DIR", State);
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(State, "registry"));
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Path.Combine(State, "eventlog"));
+        }
+
+        /// <summary>
+        /// The app's services as App fills them, the app-data folder in State (the trial build's folder limit on).
+        /// </summary>
+        public static void StartApp()
+        {
+            AbstractApplication.AppInformation = new AppInformation { AppName = Path.Combine(State, "AntiRansomware"), Features = new ARFeatures { LimitFolder = true } };
+            AbstractApplication.Log = new AbLog.AbLogger(Path.Combine(State, "AntiRansomware", "log.txt"));
         }
 
         public static string SafeBoot => File.Exists(Path.Combine(State, "bcdedit.safeboot")) ? File.ReadAllText(Path.Combine(State, "bcdedit.safeboot")).Trim() : null;
