@@ -4,6 +4,8 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 
 namespace Caliburn.Micro
 {
@@ -101,7 +103,65 @@ namespace Caliburn.Micro
             var view = (FrameworkElement)Activator.CreateInstance(viewType);
             view.DataContext = model;
             (model as Screen)?.AttachView(view);
+            ViewModelBinder.Bind(model, view);
             return view;
+        }
+    }
+
+    /// <summary>
+    /// Caliburn's conventions: a named control binds to the model's member of the same name; a
+    /// button calls the method, a content control shows the sub-model's view, a list takes the items
+    /// and its selection from Selected[Name].
+    /// </summary>
+    public static class ViewModelBinder
+    {
+        public static void Bind(object model, DependencyObject element)
+        {
+            foreach (var child in LogicalTreeHelper.GetChildren(element).OfType<DependencyObject>())
+            {
+                if (child is FrameworkElement named && !string.IsNullOrEmpty(named.Name))
+                {
+                    BindNamed(model.GetType(), named);
+                }
+
+                if (!(child is UserControl))
+                {
+                    Bind(model, child);
+                }
+            }
+        }
+
+        private static void BindNamed(Type modelType, FrameworkElement element)
+        {
+            var name = element.Name;
+            if (modelType.GetProperty(name) == null)
+            {
+                if (element is ButtonBase && modelType.GetMethods().Any(m => m.Name == name && m.GetParameters().Length == 0)
+                    && Message.GetAttach(element) == null)
+                {
+                    Message.SetAttach(element, name);
+                }
+
+                return;
+            }
+
+            var property = element is ContentControl && !(element is ButtonBase) && !(element is Label) ? View.ModelProperty
+                : element is TextBox ? TextBox.TextProperty
+                : element is TextBlock ? TextBlock.TextProperty
+                : element is ToggleButton ? ToggleButton.IsCheckedProperty
+                : element is Selector ? ItemsControl.ItemsSourceProperty
+                : element is Image ? Image.SourceProperty
+                : element is ContentControl ? ContentControl.ContentProperty
+                : null;
+            if (property != null && BindingOperations.GetBindingBase(element, property) == null && element.ReadLocalValue(property) == DependencyProperty.UnsetValue)
+            {
+                element.SetBinding(property, new Binding(name) { Mode = property == TextBox.TextProperty || property == ToggleButton.IsCheckedProperty ? BindingMode.TwoWay : BindingMode.OneWay });
+            }
+
+            if (element is Selector && modelType.GetProperty("Selected" + name) != null && BindingOperations.GetBindingBase(element, Selector.SelectedItemProperty) == null)
+            {
+                element.SetBinding(Selector.SelectedItemProperty, new Binding("Selected" + name) { Mode = BindingMode.TwoWay });
+            }
         }
     }
 
@@ -120,17 +180,29 @@ namespace Caliburn.Micro
     }
 
     /// <summary>
-    /// Message.Attach="Method" calls the data context's method, without arguments, on a button's Click.
+    /// Message.Attach="Method" calls the data context's method, without arguments, on a button's Click
+    /// or a click on another element.
     /// </summary>
     public static class Message
     {
         public static readonly DependencyProperty AttachProperty = DependencyProperty.RegisterAttached(
             "Attach", typeof(string), typeof(Message), new PropertyMetadata(null, (d, e) =>
-                ((System.Windows.Controls.Primitives.ButtonBase)d).Click += (sender, args) =>
+            {
+                void Invoke(object sender, RoutedEventArgs args)
                 {
                     var target = ((FrameworkElement)sender).DataContext;
                     target.GetType().GetMethods().First(m => m.Name == (string)e.NewValue && m.GetParameters().Length == 0).Invoke(target, null);
-                }));
+                }
+
+                if (d is ButtonBase button)
+                {
+                    button.Click += Invoke;
+                }
+                else
+                {
+                    ((UIElement)d).MouseLeftButtonUp += Invoke;
+                }
+            }));
 
         public static string GetAttach(DependencyObject d) => (string)d.GetValue(AttachProperty);
 
