@@ -428,6 +428,7 @@ namespace AntiRansomware.ViewModels
             _safeYourDataViewModel.Initialise();
             _identifyRansomwareViewModel.Initialise();
             _changedFilesViewModel.Initialise();
+            _changedFileOpenService.Initialise();
 
             WindowsRuntimeModeProxy.ReverseAllChangesToDefault(AbDefault.AbstractApplication.Log.Debug, false);
         }

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace AntiRansomware.Views
+{
+    public partial class LanvenexLogoView : UserControl
+    {
+        public LanvenexLogoView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace AntiRansomware.Views
+{
+    public partial class SettingsSwitchView : UserControl
+    {
+        public SettingsSwitchView()
+        {
+            InitializeComponent();
+        }
+    }
+}
