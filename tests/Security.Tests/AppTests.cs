@@ -25,7 +25,7 @@ namespace Security.Tests
             TestHost.StartApp();
         }
 
-        public void Handle(FileChangedEvent message)
+        void IHandle<FileChangedEvent>.Handle(FileChangedEvent message)
         {
             lock (_changedFiles)
             {

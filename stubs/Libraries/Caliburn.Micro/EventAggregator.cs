@@ -7,11 +7,7 @@ using System.Threading.Tasks;
 
 namespace Caliburn.Micro
 {
-    public interface IHandle
-    {
-    }
-
-    public interface IHandle<TMessage> : IHandle
+    public interface IHandle<TMessage>
     {
         void Handle(TMessage message);
     }
