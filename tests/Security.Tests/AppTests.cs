@@ -96,6 +96,34 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void DecoysAreStockedRestockedAndRemoved()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(TestHost.State, "protected")).FullName;
+            var first = HoneyProvider.GetHoneypodFirstPath(folder);
+            var last = HoneyProvider.GetHoneypodLastPath(folder);
+            // Mono cannot set attributes on a folder its DirectoryInfo has just created, so the
+            // folders exist beforehand here; on Windows HoneyProvider makes them.
+            Directory.CreateDirectory(first);
+            Directory.CreateDirectory(last);
+
+            HoneyProvider.AddHoneyToDirectory(folder);
+            Assert.Equal(60 + 2, Directory.GetFiles(first).Length);
+            Assert.Equal(60 + 2, Directory.GetFiles(last).Length);
+            Assert.Equal(5120, new FileInfo(Path.Combine(last, "honey.tar.gz")).Length);
+
+            File.Delete(Path.Combine(first, "honey.pdf"));
+            var kept = Path.Combine(last, "honey.pdf");
+            File.WriteAllText(kept, "changed");
+            HoneyProvider.RestockDirectory(folder);
+            Assert.True(File.Exists(Path.Combine(first, "honey.pdf")));
+            Assert.Equal("changed", File.ReadAllText(kept));
+
+            HoneyProvider.RemoveHoneyFromDirectory(folder);
+            Assert.False(Directory.Exists(first));
+            Assert.False(Directory.Exists(last));
+        }
+
+        [Fact]
         public void WatcherReportsChangesInTheDecoysUntilRemoved()
         {
             var first = Directory.CreateDirectory(Path.Combine(TestHost.State, "watched", "first")).FullName;
