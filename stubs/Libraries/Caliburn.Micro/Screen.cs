@@ -102,7 +102,19 @@ namespace Caliburn.Micro
                 ?? throw new InvalidOperationException("No view " + viewName + " for " + modelType.FullName);
             var view = (FrameworkElement)Activator.CreateInstance(viewType);
             view.DataContext = model;
-            (model as Screen)?.AttachView(view);
+            if (model is Screen screen)
+            {
+                // A model shown in two places answers with the view shown last.
+                screen.AttachView(view);
+                view.IsVisibleChanged += (sender, e) =>
+                {
+                    if (view.IsVisible)
+                    {
+                        screen.AttachView(view);
+                    }
+                };
+            }
+
             ViewModelBinder.Bind(model, view);
             return view;
         }
