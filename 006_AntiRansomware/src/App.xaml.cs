@@ -53,8 +53,9 @@ namespace AntiRansomware
 
             if (AbstractApplication.UninstallMode)
             {
-                // Called by the uninstaller: remove the decoys and end.
+                // Called by the uninstaller: remove the decoys and the watcher service, and end.
                 MonitoredDirectoryService.Uninstall();
+                new AntiRansomwareWatcherControllerService(new Caliburn.Micro.EventAggregator()).Initialise(WindowsStartMode.IsInWindowsSafeMode);
                 Shutdown();
                 return;
             }
