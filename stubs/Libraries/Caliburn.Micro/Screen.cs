@@ -19,7 +19,7 @@ namespace Caliburn.Micro
 
         public void NotifyOfPropertyChange(string propertyName)
         {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            Execute.OnUIThread(() => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName)));
         }
 
         public object GetView()
@@ -167,7 +167,11 @@ namespace Caliburn.Micro
                 : null;
             if (property != null && BindingOperations.GetBindingBase(element, property) == null && element.ReadLocalValue(property) == DependencyProperty.UnsetValue)
             {
-                element.SetBinding(property, new Binding(name) { Mode = property == TextBox.TextProperty || property == ToggleButton.IsCheckedProperty ? BindingMode.TwoWay : BindingMode.OneWay });
+                element.SetBinding(property, new Binding(name)
+                {
+                    Mode = property == TextBox.TextProperty || property == ToggleButton.IsCheckedProperty ? BindingMode.TwoWay : BindingMode.OneWay,
+                    UpdateSourceTrigger = property == TextBox.TextProperty ? UpdateSourceTrigger.PropertyChanged : UpdateSourceTrigger.Default
+                });
             }
 
             if (element is Selector && modelType.GetProperty("Selected" + name) != null && BindingOperations.GetBindingBase(element, Selector.SelectedItemProperty) == null)
