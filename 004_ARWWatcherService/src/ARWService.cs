@@ -89,23 +89,28 @@ namespace ARWWatcherService
             {
                 // A new server waits for the next client once one has gone without the stop code.
                 while (true)
-                using (var srv = new NamedPipeServerStream("ARWPipe"))
                 {
-                    srv.WaitForConnection();
-                    using (var reqS = new StreamReader(srv))
+                    using (var srv = new NamedPipeServerStream("ARWPipe"))
                     {
-                        using (var resS = new StreamWriter(srv))
+                        srv.WaitForConnection();
+                        using (var reqS = new StreamReader(srv))
                         {
-                            while (true)
+                            using (var resS = new StreamWriter(srv))
                             {
-                                String request = reqS.ReadLine();
-                                if (request == null) break;
-                                WriteEventlogMessage("Check" + _pid);
-                                if (request == _pid + _stopCode)
+                                while (true)
                                 {
+                                    String request = reqS.ReadLine();
+                                    if (request == null)
+                                    {
+                                        break;
+                                    }
+                                    WriteEventlogMessage("Check" + _pid);
+                                    if (request == _pid + _stopCode)
+                                    {
                                  
-                                        MyStop();
+                                            MyStop();
                                     
+                                    }
                                 }
                             }
                         }
