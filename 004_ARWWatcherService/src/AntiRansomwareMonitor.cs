@@ -43,6 +43,7 @@ namespace ARWWatcherService
                             }
 
                             logAction.Invoke("Not-Ok");
+                            foreach (var process in proname) process.Dispose();
                             SwitchToSafeModeIfWindowsIsNotShuttingDown(antiRansomwareExecutablePath,logAction,token);
 
                             Thread.Sleep(2000);
@@ -50,6 +51,7 @@ namespace ARWWatcherService
                         }
                     }
 
+                    foreach (var process in proname) process.Dispose();
                     if (_lostAntiRansomwareConnection)
                     {
                         logAction.Invoke("reset WindowsRuntimeModeProxy");
@@ -127,8 +129,12 @@ namespace ARWWatcherService
 
         private void SystemEventsOnSessionSwitch(object sender, SessionSwitchEventArgs e)
         {
-            _logaction.Invoke("WindowsShutsDown - SystemEventsOnSessionSwitch");
-            WindowsShutsDown();
+            // Locking, unlocking and switching users leave the protection running; only a log-off ends it.
+            if (e.Reason == SessionSwitchReason.SessionLogoff)
+            {
+                _logaction.Invoke("WindowsShutsDown - SystemEventsOnSessionSwitch");
+                WindowsShutsDown();
+            }
         }
 
         private void SystemEventsOnSessionEnding(object sender, SessionEndingEventArgs e)
