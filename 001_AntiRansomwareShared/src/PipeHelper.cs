@@ -14,9 +14,9 @@ namespace AntiRansomware.Shared
         {
             // Connect() with no timeout blocks until the main app's pipe server accepts, so this
             // call hangs if that app is not running.
-            NamedPipeClientStream pipeClient = new NamedPipeClientStream(AntiRansomwarePipeName);
+            using NamedPipeClientStream pipeClient = new NamedPipeClientStream(AntiRansomwarePipeName);
             pipeClient.Connect();            
-            var sw = new StreamWriter(pipeClient);
+            using var sw = new StreamWriter(pipeClient);
             string stopMessage = bringToFront;
             sw.WriteLine(stopMessage);
             sw.Flush();
@@ -27,7 +27,7 @@ namespace AntiRansomware.Shared
         {
             using NamedPipeClientStream pipeClient = new NamedPipeClientStream(AntiRansomwareWatcherPipeName);
             pipeClient.Connect();            
-            var sw = new StreamWriter(pipeClient);
+            using var sw = new StreamWriter(pipeClient);
             // The watcher receives the pid immediately followed by the stop code on one line, with
             // no separator between them.
             string stopMessage = pid + stopCode;
