@@ -18,6 +18,7 @@ namespace AntiRansomware.Helper
         {
             var bitmap = icon.ToBitmap();
             var hBitmap = bitmap.GetHbitmap();
+            bitmap.Dispose();
 
             var imageSource = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
 

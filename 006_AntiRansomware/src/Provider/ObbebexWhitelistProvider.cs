@@ -56,7 +56,15 @@ namespace AntiRansomware.Provider
             {
                 if (timeToCheck <= 0)
                 {
-                    RefreshObbebexWhitelist();
+                    try
+                    {
+                        RefreshObbebexWhitelist();
+                    }
+                    catch (Exception ex)
+                    {
+                        // A failed refresh is tried again at the next interval.
+                        AbstractApplication.Log?.Error("RefreshObbebexWhitelist", ex);
+                    }
                     // 8 hours is 28800 seconds, i.e. 9600 three-second ticks before the next
                     // download.
                     timeToCheck = TimeSpan.FromHours(8).TotalSeconds;

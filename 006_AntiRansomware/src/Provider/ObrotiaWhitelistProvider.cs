@@ -49,7 +49,15 @@ namespace AntiRansomware.Provider
       {
         if (refreshIntervalSeconds <= 0)
         {
-          RefreshObrotiaWhitelist();
+          try
+          {
+            RefreshObrotiaWhitelist();
+          }
+          catch (Exception ex)
+          {
+            // A failed refresh is tried again at the next interval.
+            AbDefault.AbstractApplication.Log?.Error("RefreshObrotiaWhitelist", ex);
+          }
           refreshIntervalSeconds = TimeSpan.FromHours(8).TotalSeconds;
         }
         refreshIntervalSeconds -= waitSeconds;

@@ -17,7 +17,7 @@ namespace AntiRansomware.Service
         {
             var localQueryResults = new List<EventLogEntry>();
 
-            var logRemote = new EventLog("Security", Environment.MachineName);
+            using var logRemote = new EventLog("Security", Environment.MachineName);
             // Number of 5000-entry chunks is fixed from this count, but each loop takes a fresh
             // snapshot, so entries written meanwhile are searched only up to the last chunk end.
             var count = logRemote.Entries.Count;

@@ -18,6 +18,7 @@ namespace AntiRansomware.Service
 
         private readonly IEventAggregator _eventAggregator;
         private bool _pauseAktiv;
+        private int _pauseRun;
 
         public PauseTimes PauseTimes { get; set; }
 
@@ -47,9 +48,10 @@ namespace AntiRansomware.Service
         public void Handle(PauseWatchEvent message)
         {
             _pauseAktiv = true;
-            // Each pause starts a new task; a second pause before the first ends leaves both loops
-            // running on the same flag.
-            Task.Run(() => { PauseRunner(message.PauseTime); });
+            // Each pause starts a new task; an earlier one still counting down sees the newer run
+            // number and ends without a word.
+            var run = Interlocked.Increment(ref _pauseRun);
+            Task.Run(() => { PauseRunner(message.PauseTime, run); });
         }
 
         public void Handle(StopPauseTimerEvent message)
@@ -58,7 +60,7 @@ namespace AntiRansomware.Service
             _eventAggregator.PublishOnUIThread(new ContinueWatchEvent());
         }
 
-        private void PauseRunner(PauseTime pauseTime)
+        private void PauseRunner(PauseTime pauseTime, int run)
         {
             if (pauseTime.UntilRestart)
             {
@@ -68,7 +70,7 @@ namespace AntiRansomware.Service
             {
                 // Ticks once per second; 10 minutes publish 600 time-left events, from 10:00 down
                 // to 0:01.
-                for (int t = pauseTime.MinuteValue * SECONDS_IN_A_MINUTE; t > 0 && _pauseAktiv; t--)
+                for (int t = pauseTime.MinuteValue * SECONDS_IN_A_MINUTE; t > 0 && _pauseAktiv && run == _pauseRun; t--)
                 {
                     _eventAggregator.PublishOnUIThread(new PauseWatchTimeLeftEvent(TimeSpan.FromSeconds(t)));
                     Thread.Sleep(TimeSpan.FromSeconds(1));
@@ -76,7 +78,7 @@ namespace AntiRansomware.Service
 
                 // Skipped when StopPauseTimerEvent already published ContinueWatchEvent, so it is
                 // not sent twice.
-                if (_pauseAktiv)
+                if (_pauseAktiv && run == _pauseRun)
                 {
                     _eventAggregator.PublishOnUIThread(new ContinueWatchEvent());
                 }

@@ -60,7 +60,7 @@ namespace AntiRansomware.Service
 
         public void Dispose()
         {
-            Application.Current.Exit += Current_Exit;
+            Application.Current.Exit -= Current_Exit;
         }
     }
 }

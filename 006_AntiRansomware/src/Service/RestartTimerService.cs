@@ -15,6 +15,7 @@ namespace AntiRansomware.Service
         
         private readonly IEventAggregator _eventAggregator;
         private bool _restartBecauseAlarmAktive;
+        private int _restartRun;
 
         public RestartTimerService(IEventAggregator eventAggregator)
         {
@@ -32,14 +33,20 @@ namespace AntiRansomware.Service
             _eventAggregator.Subscribe(this);
         }
 
-        private void RestartRunner()
+        private void RestartRunner(int run)
         {
             // With SecondsTillRestart at zero or below the loop is skipped and safe mode follows
             // at once.
-            for (int t = App.Settings.SecondsTillRestart; t > 0 && _restartBecauseAlarmAktive; t--)
+            for (int t = App.Settings.SecondsTillRestart; t > 0 && _restartBecauseAlarmAktive && run == _restartRun; t--)
             {
                 _eventAggregator.PublishOnUIThread(new RestartTimeLeftEvent(TimeSpan.FromSeconds(t)));
                 Thread.Sleep(TimeSpan.FromSeconds(1));
+            }
+
+            // A countdown overtaken by a newer alarm leaves the outcome to that one.
+            if (run != _restartRun)
+            {
+                return;
             }
 
             if (_restartBecauseAlarmAktive)
@@ -55,7 +62,8 @@ namespace AntiRansomware.Service
         public void Handle(ShowAlarmEvent message)
         {
             _restartBecauseAlarmAktive = true;
-            Task.Run(() => { RestartRunner(); });
+            var run = Interlocked.Increment(ref _restartRun);
+            Task.Run(() => { RestartRunner(run); });
         }
 
         public void Handle(AbortAlarmEvent message)

@@ -81,14 +81,14 @@ namespace AntiRansomware.ViewModels
 
         #region Entry/Init
         /// <summary>
-        /// Directories is the default tab. ExceptionsActive is not reset here, so it keeps any
-        /// earlier value if Initialise runs again.
+        /// Directories is the default tab, also when Initialise runs again.
         /// </summary>
         public void Initialise()
         {
             this.DirectoriesActive = true;
             this.SettingsActive = false;
             this.ExplanationActive = false;
+            this.ExceptionsActive = false;
 
             this._eventAggregator.Subscribe(this);
         }

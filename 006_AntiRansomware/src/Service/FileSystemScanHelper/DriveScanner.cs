@@ -34,6 +34,7 @@ namespace AntiRansomware.Service.FileSystemScanHelper
             }
             catch (Exception e)
             {
+                Dispose();
                 _scanner = new Win32ApiIndexer();
                 return _scanner.ScanEnumerable(drive);
             }
@@ -47,6 +48,7 @@ namespace AntiRansomware.Service.FileSystemScanHelper
             }
             catch (ArgumentException e)
             {
+                Dispose();
                 _scanner = new Win32ApiIndexer();
                 return _scanner.ScanAll(includeRemovable);
             }
@@ -62,6 +64,7 @@ namespace AntiRansomware.Service.FileSystemScanHelper
             }
             catch (Exception e)
             {
+                Dispose();
                 _scanner = new Win32ApiIndexer();
                 return _scanner.Scan(drive);
             }

@@ -214,6 +214,14 @@ namespace AntiRansomware.Service.FileSystemScanHelper
                         mftEntry[511] = replacement[1];
                     }
 
+                    // The same for the second sector, with the array's second value.
+                    if (mftEntry[1022] == sequence[0] && mftEntry[1023] == sequence[1])
+                    {
+                        byte[] replacement = BitConverter.GetBytes((char)(ByteOrderConverter.LittleEndianToLong(mftEntry, Mft.UpdateSequenceArray) >> 16));
+                        mftEntry[1022] = replacement[0];
+                        mftEntry[1023] = replacement[1];
+                    }
+
                     // The sequence number goes into the top 16 bits and the record number into the
                     // low 48, the same layout as an NTFS file reference. This lets Id match the
                     // ParentId values used in the path lookup. Example: record 5, sequence 2 gives
@@ -501,7 +509,8 @@ namespace AntiRansomware.Service.FileSystemScanHelper
                 name = drive + @":\" + name;
                 try
                 {
-                    entry.Path = ZlpPathHelper.GetDirectoryPathNameFromFilePath(name) + Path.DirectorySeparatorChar;
+                    // The root directory "c:\" already ends with a separator.
+                    entry.Path = ZlpPathHelper.GetDirectoryPathNameFromFilePath(name).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
                 }
                 catch (Exception)
                 { // Invalid characters in name -> such a file is suspicious anway
