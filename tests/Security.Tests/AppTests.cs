@@ -1,10 +1,14 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Threading;
 using AbDefault;
+using AbLanguage.Interface;
 using AntiRansomware.Events;
+using AntiRansomware.Helper;
 using AntiRansomware.Model;
 using AntiRansomware.Provider;
 using AntiRansomware.Repository;
@@ -167,6 +171,16 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void VersionsAndFlagTextsComeBackWhole()
+        {
+            var options = new JsonSerializerOptions { Converters = { new JsonVersionConverter() } };
+            Assert.Equal(new Version(2, 1), JsonSerializer.Deserialize<Version>(JsonSerializer.Serialize(new Version(2, 1), options), options));
+
+            var language = new Translations { ["AntiRansomware.Dialogs.ReadOnly.Description"] = "read-only", ["AntiRansomware.Dialogs.Hidden.Description"] = "hidden" };
+            Assert.Equal("read-only, hidden", language.GetEnumTranslation(MftAttributeFileFlags.ReadOnly | MftAttributeFileFlags.Hidden));
+        }
+
+        [Fact]
         public void DataRunsAreDecodedRelativeToTheirPredecessor()
         {
             var attribute = new byte[64];
@@ -180,6 +194,14 @@ namespace Security.Tests
 
             Assert.Equal(new long[] { 16, 8, 4 }, result.Select(r => r.Length));
             Assert.Equal(new long[] { 1000, 1056, 1040 }, result.Select(r => r.Place));
+        }
+
+        /// <summary>
+        /// A language with no text for a missing key.
+        /// </summary>
+        private class Translations : Hashtable, ILanguage
+        {
+            public string GetTranslation(string key) => this[key] as string;
         }
     }
 }

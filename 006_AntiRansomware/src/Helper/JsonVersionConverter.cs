@@ -15,14 +15,14 @@ namespace AntiRansomware.Helper
             {
                 var root = document.RootElement;
                 
-                // All four properties must be present, or GetProperty throws. Any negative number
-                // makes the Version constructor throw.
+                // All four properties must be present, or GetProperty throws. Write gives -1 for a
+                // Build or Revision that is not set, so those come back unset.
                 int major = root.GetProperty("Major").GetInt32();
                 int minor = root.GetProperty("Minor").GetInt32();
                 int build = root.GetProperty("Build").GetInt32();
                 int revision = root.GetProperty("Revision").GetInt32();
                 
-                return new Version(major, minor, build, revision);
+                return build < 0 ? new Version(major, minor) : revision < 0 ? new Version(major, minor, build) : new Version(major, minor, build, revision);
             }
         }
         

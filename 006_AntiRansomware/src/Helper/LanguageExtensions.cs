@@ -9,15 +9,15 @@ namespace AntiRansomware.Helper
     public static class LanguageExtensions
     {
         /// <summary>
-        /// By default the key is "AntiRansomware.Dialogs.{value}.Description". For a Flags enum
-        /// with no translation, each set flag is translated and the results are joined with the
-        /// separator. A zero-valued member counts as set, and duplicate texts collapse. A blank
-        /// result is returned as null.
+        /// The key is "{prefix}.{value}.Description", the prefix by default "AntiRansomware.Dialogs".
+        /// For a Flags enum with no translation, each set flag is translated under its own key and
+        /// the results are joined with the separator. A zero-valued member counts as set, and
+        /// duplicate texts collapse. A blank result is returned as null.
         /// </summary>
         public static string GetEnumTranslation(this ILanguage language, Enum value, string prefix = null, string separator = ", ")
         {
             var type = value.GetType();
-            prefix = prefix ?? $"AntiRansomware.Dialogs.{value}" + ".Description";
+            prefix = prefix ?? "AntiRansomware.Dialogs";
             
             var translation = language.GetSingleEnumTranslation(value, prefix);
             if (String.IsNullOrWhiteSpace(translation) && type.IsDefined(typeof(FlagsAttribute), false))
@@ -37,7 +37,7 @@ namespace AntiRansomware.Helper
             String prefix
         )
         {
-	        return language.GetTranslation(prefix ?? "");
+	        return language.GetTranslation($"{prefix}.{value}.Description");
         }
     }
 }

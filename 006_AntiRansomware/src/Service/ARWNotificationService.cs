@@ -47,6 +47,7 @@ namespace AntiRansomware.Service
         public void Dispose()
         {
             _eventAggregator.Unsubscribe(this);
+            _language.LanguageChanged -= LanguageChanged;
         }
 
         /// <summary>
@@ -62,7 +63,7 @@ namespace AntiRansomware.Service
             _isMainViewActive = false;
 
             // In safe mode the Break item is never created, so _contextItemBreake stays null and
-            // later handlers that touch it will throw there.
+            // the handlers leave it out.
             ShowNotificationIcon();
             _language.LanguageChanged += LanguageChanged;
         }
@@ -73,11 +74,16 @@ namespace AntiRansomware.Service
         /// </summary>
         private void LanguageChanged(AbLanguage.Model.LanguageMeta newLanguage)
         {
-            _contextItemBreake.Header = _language.GetTranslation("AntiRansomware.ARWNotificationService.Break");
             _contextItemContinue.Header = _language.GetTranslation("AntiRansomware.ARWNotificationService.Continue");
             _contextItemQuit.Header = _language.GetTranslation("AntiRansomware.ARWNotificationService.Quit");
             _contextItemResume.Header = _language.GetTranslation("AntiRansomware.ARWNotificationService.Resume");
 
+            if (_contextItemBreake == null)
+            {
+                return;
+            }
+
+            _contextItemBreake.Header = _language.GetTranslation("AntiRansomware.ARWNotificationService.Break");
             _contextItemBreake.Items.Clear();
             foreach (var displayPauseTime in _pauseTimerService.PauseTimes.DisplayNames())
             {
@@ -165,7 +171,10 @@ namespace AntiRansomware.Service
 
         private void ToggleVisibility()
         {
-            _contextItemBreake.Visibility = _inPauseMode ? Visibility.Collapsed : Visibility.Visible;
+            if (_contextItemBreake != null)
+            {
+                _contextItemBreake.Visibility = _inPauseMode ? Visibility.Collapsed : Visibility.Visible;
+            }
             _contextItemContinue.Visibility = _inPauseMode ? Visibility.Visible : Visibility.Collapsed;
         }
 

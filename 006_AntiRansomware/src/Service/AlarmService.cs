@@ -51,19 +51,19 @@ namespace AntiRansomware.Service
 
             if (_whiteListService.GetAllWhitelistProcesses().All(w => w.ExecutableFullPath != processName))
             {
-                if (App.Settings.SendEmailOnAttack)
-                {
-                    // The alarm waits for the mail request to finish, which can take up to the 15
-                    // second timeout.
-                    await SendEmail(App.Settings.AleartMail, AbDefault.AbstractApplication.AppInformation, AbDefault.AbstractApplication.Language.SelectedLanguage.CultureInfo, 0, Application.Current.Resources["AntiRansomware.AlarmService.MailText"].ToString());
-                }
-
                 App.Settings.SuspiciousProcess = processName;
 
                 // Protection is paused before the alarm is shown, so further changes are not
                 // reported while the user decides.
                 _eventAggregator.PublishOnUIThread(new PauseUntilRestartEvent(true));
                 _eventAggregator.PublishOnUIThread(new ShowAlarmEvent(ProcessDataFactory.Create(processName)));
+
+                if (App.Settings.SendEmailOnAttack)
+                {
+                    // The mail goes out once protection is paused and the alarm is shown; the
+                    // request can take up to the 15 second timeout.
+                    await SendEmail(App.Settings.AleartMail, AbDefault.AbstractApplication.AppInformation, AbDefault.AbstractApplication.Language.SelectedLanguage.CultureInfo, 0, Application.Current.Resources["AntiRansomware.AlarmService.MailText"].ToString());
+                }
             }
 
             // Saved in every case, because LastChangedFile is updated even when the process is

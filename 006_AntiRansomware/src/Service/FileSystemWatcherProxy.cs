@@ -50,7 +50,7 @@ namespace AntiRansomware.Service
         {
             var fileSystemWatcher = new FileSystemWatcher
             {
-                NotifyFilter = NotifyFilters.FileName | NotifyFilters.Size,
+                NotifyFilter = NotifyFilters.FileName | NotifyFilters.Size | NotifyFilters.LastWrite,
                 IncludeSubdirectories = true,
                 Path = fullPath,
                 Filter = "*"

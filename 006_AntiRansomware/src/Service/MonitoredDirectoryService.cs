@@ -128,7 +128,7 @@ namespace AntiRansomware.Service
             }
 
             // The folder is added to the working list before the decoys exist; on failure it stays
-            // listed but is deactivated and saved that way.
+            // listed but is deactivated and saved that way, and the other folders are watched again.
             MonitoredDirectorys.AddDirectory(dialogResult);
             // All watchers are removed before decoys are written, so creating bait files is not
             // reported as tampering; StartWatch re-adds them.
@@ -144,6 +144,7 @@ namespace AntiRansomware.Service
                 _eventAggregator.BeginPublishOnUIThread(new ShowWarningDialogEvent(
                     string.Format(Application.Current.Resources["AntiRansomware.MonitoredDirectoryService.Defender"].ToString(), Environment.NewLine + dialogResult + Environment.NewLine)));
                 DeactivateMonitoring(dialogResult);
+                StartWatch();
             }
         }
 
@@ -256,12 +257,12 @@ namespace AntiRansomware.Service
 
         public void Handle(PauseWatchEvent message)
         {
-            // Runs on a worker thread so the UI is not blocked; it is not awaited, so the watchers
-            // may still be in place briefly after this returns.
+            // Runs on a worker thread and is waited for, so a resume right after cannot have its
+            // fresh watchers removed by a pause still under way.
             Task.Run(() =>
             {
                 PauseIntern();
-            });
+            }).Wait();
         }
 
         public void Handle(PauseUntilRestartEvent message)
@@ -269,7 +270,7 @@ namespace AntiRansomware.Service
             Task.Run(() =>
             {
                 PauseIntern();
-            });
+            }).Wait();
         }
 
         /// <summary>

@@ -6,25 +6,30 @@ namespace AntiRansomware.Service
     {
         /// <summary>
         /// Turns on success and failure auditing for the object access category and blocks until
-        /// auditpol ends; output is redirected but never read.
+        /// auditpol ends; its output is logged only when it fails.
         /// </summary>
         public static void Initialise()
         {
             var processStartInfo = new ProcessStartInfo();
             processStartInfo.FileName = "cmd";
-            // The category name is localized German, so it works only where Windows uses that
-            // name.
+            // The object access category by its GUID, which is the same in every display language.
             processStartInfo.Arguments =
-                "/c auditpol /set /Category:Objektzugriff /success:enable /failure:enable";
+                "/c auditpol /set /Category:{6997984A-797A-11D9-BED3-505054503030} /success:enable /failure:enable";
             processStartInfo.RedirectStandardOutput = true;
             processStartInfo.RedirectStandardError = true;
             processStartInfo.UseShellExecute = false;
             processStartInfo.CreateNoWindow = true;
 
-            var process = new Process();
-            process.StartInfo = processStartInfo;
-            process.Start();
-            process.WaitForExit();
+            using (var process = new Process())
+            {
+                process.StartInfo = processStartInfo;
+                process.Start();
+                process.WaitForExit();
+                if (process.ExitCode != 0)
+                {
+                    AbDefault.AbstractApplication.Log?.Error("auditpol failed: " + process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd());
+                }
+            }
         }
     }
 }

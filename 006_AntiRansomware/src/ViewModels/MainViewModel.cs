@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.IO.Pipes;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -77,6 +78,7 @@ namespace AntiRansomware.ViewModels
         private ImageSource _mainWindowIcon;
         private string _mainWindowTitle;
         private Task _pipeServer;
+        private readonly CancellationTokenSource _pipeServerCancellation = new CancellationTokenSource();
 
         public MainViewModel(MonitoredDirectoryService monitoredDirectoryService,
                              AlarmService alarmService,
@@ -441,9 +443,13 @@ namespace AntiRansomware.ViewModels
         public void Dispose()
         {
             AbDefault.AbstractApplication.Language.LanguageChanged -= Language_LanguageChanged;
-            // _pipeServer is only set in normal mode. Disposing a Task that is still running
-            // throws, and this loop never ends, so the listener is not stopped here.
-            _pipeServer.Dispose();
+            // _pipeServer is only set in normal mode; the cancellation ends its loop, and a Task
+            // that is still running cannot be disposed.
+            _pipeServerCancellation.Cancel();
+            if (_pipeServer?.IsCompleted == true)
+            {
+                _pipeServer.Dispose();
+            }
             _eventAggregator.Unsubscribe(this);
         }
 
@@ -588,15 +594,15 @@ namespace AntiRansomware.ViewModels
         {
             _pipeServer = Task.Factory.StartNew(() =>
             {
-                while (true)
+                while (!_pipeServerCancellation.IsCancellationRequested)
                 {
                     // A new server instance each time lets the next client connect after the last
                     // one has disconnected.
-                    using (var recvPipe = new NamedPipeServerStream("ARPipe"))
+                    using (var recvPipe = new NamedPipeServerStream("ARPipe", PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous))
                     {
-                        // Blocks this worker thread until a client connects; LongRunning is not
-                        // set, so it holds a thread-pool thread for the whole run.
-                        recvPipe.WaitForConnection();
+                        // Blocks this worker thread until a client connects or Dispose cancels;
+                        // LongRunning is not set, so it holds a thread-pool thread for the whole run.
+                        recvPipe.WaitForConnectionAsync(_pipeServerCancellation.Token).Wait();
 
                         using (StreamReader sr = new StreamReader(recvPipe))
                         {

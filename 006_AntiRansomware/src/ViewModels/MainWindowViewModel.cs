@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Pipes;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -90,6 +91,7 @@ namespace AntiRansomware.ViewModels
         }
 
         private Task _pipeServer;
+        private readonly CancellationTokenSource _pipeServerCancellation = new CancellationTokenSource();
 
         private bool _showAlarmView;
 
@@ -163,12 +165,17 @@ namespace AntiRansomware.ViewModels
         }
 
         /// <summary>
-        /// Unhooks the language handler that Initialize added.
+        /// Unhooks the language handler that Initialize added and ends the pipe listener; a Task
+        /// that is still running cannot be disposed.
         /// </summary>
         public void Dispose()
         {
             _language.LanguageChanged -= LanguageChanged;
-            _pipeServer?.Dispose();
+            _pipeServerCancellation.Cancel();
+            if (_pipeServer?.IsCompleted == true)
+            {
+                _pipeServer.Dispose();
+            }
         }
 
         protected override void SubscribeToMessages()
@@ -304,13 +311,13 @@ namespace AntiRansomware.ViewModels
         {
             _pipeServer = Task.Factory.StartNew(() =>
             {
-                while (true)
+                while (!_pipeServerCancellation.IsCancellationRequested)
                 {
                     // The pipe is disposed before the next pass creates a new one, so only one
-                    // client is served at a time.
-                    using (var pipeServer = new NamedPipeServerStream("ARPipe"))
+                    // client is served at a time. Dispose cancels the wait for a client.
+                    using (var pipeServer = new NamedPipeServerStream("ARPipe", PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous))
                     {
-                        pipeServer.WaitForConnection();
+                        pipeServer.WaitForConnectionAsync(_pipeServerCancellation.Token).Wait();
                         using (var reader = new StreamReader(pipeServer))
                         {
                             var message = reader.ReadLine();

@@ -107,8 +107,7 @@ namespace AntiRansomware.Service.FileSystemScanHelper
             {
                 do
                 {
-                    // Files get a fresh id; directory entries below never receive one, so their Id
-                    // stays at its default.
+                    // Files and directories each get a fresh id.
                     if ((findData.dwFileAttributes & (uint)FileAttributes.Directory) != (uint)FileAttributes.Directory)
                     {
                         _id++;
@@ -131,11 +130,13 @@ namespace AntiRansomware.Service.FileSystemScanHelper
                         {
                             ulong fileSize = 0;
 
+                            _id++;
                             FileEntry rtDir = new FileEntry()
                             {
                                 Name = findData.cFileName,
                                 Path = directory,
                                 RealSize = (long)fileSize,
+                                Id = (ulong)(_id),
                                 FileType = 2,
                                 Attributes = (System.IO.FileAttributes)findData.dwFileAttributes
                             };
@@ -148,9 +149,12 @@ namespace AntiRansomware.Service.FileSystemScanHelper
 
                             foreach (var item in fileList)
                             {
-                                // Every child gets the parent's Id, which is never set on
-                                // directory entries, so all ParentId values end up equal.
-                                item.ParentId = rtDir.Id;
+                                // Only the direct children take this directory's Id; deeper
+                                // entries keep the one their own directory gave them.
+                                if (item.ParentId == 0)
+                                {
+                                    item.ParentId = rtDir.Id;
+                                }
 
                                 yield return item;
                             }

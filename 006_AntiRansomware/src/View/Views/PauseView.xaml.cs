@@ -26,9 +26,8 @@ namespace AntiRansomware.View.Views
         /// <param name="e"></param>
         private void BreakDurationCombobox_DropDownOpened(object sender, EventArgs e)
         {
-            // Only a sender that is a PauseView counts; any other sender gives null and nothing is
-            // set.
-            PauseView view = (sender as PauseView);
+            // The sender is the combo box, so the view is this one.
+            PauseView view = this;
 
             if(view != null)
             {

@@ -13,7 +13,7 @@ namespace AntiRansomware.Views.Converter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var path = value as string;
+            var path = value as string ?? string.Empty;
             DirectoryInfo directory;
             try
             {
@@ -40,7 +40,7 @@ namespace AntiRansomware.Views.Converter
                     var root = directory.Root.FullName;
                     // Example: maxSize 24 and root "C:\" (3 chars) leave 24 - 3 - 3 = 18 trailing
                     // characters after "C:\...".
-                    var remainLength = maxSize - root.Length - remove.Length;
+                    var remainLength = Math.Max(0, maxSize - root.Length - remove.Length);
                     return root + remove + path.Substring(path.Length - remainLength);
                 }
                 else
