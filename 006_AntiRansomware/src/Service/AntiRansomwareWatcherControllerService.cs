@@ -13,7 +13,7 @@ namespace AntiRansomware.Service
 {
     /// <summary>
     /// Installs, keeps alive and stops the external watcher service, and stops it when the Windows
-    /// session ends or switches.
+    /// session ends or the user logs off.
     /// </summary>
     public class AntiRansomwareWatcherControllerService
         : IDisposable,
@@ -65,13 +65,15 @@ namespace AntiRansomware.Service
         }
 
         /// <summary>
-        /// A session switch, such as locking or switching user, also stops the service and clears
-        /// _shouldBeRunning, and nothing here restarts it.
+        /// Only a log-off stops the service; locking, unlocking or switching user leaves it running.
         /// </summary>
         private void SystemEventsOnSessionSwitch(object sender, SessionSwitchEventArgs e)
         {
-            AbstractApplication.Log.Info("WindowsShutsDown - SystemEventsOnSessionSwitch");
-            StopARWWatcherService();
+            if (e.Reason == SessionSwitchReason.SessionLogoff)
+            {
+                AbstractApplication.Log.Info("WindowsShutsDown - SystemEventsOnSessionSwitch");
+                StopARWWatcherService();
+            }
         }
 
         private void SystemEventsOnSessionEnding(object sender, SessionEndingEventArgs e)
