@@ -17,10 +17,8 @@ namespace AntiRansomware.Shared
             using NamedPipeClientStream pipeClient = new NamedPipeClientStream(AntiRansomwarePipeName);
             pipeClient.Connect();            
             using var sw = new StreamWriter(pipeClient);
-            string stopMessage = bringToFront;
-            sw.WriteLine(stopMessage);
+            sw.WriteLine(bringToFront);
             sw.Flush();
-            return;
         }
 
         public static void SendStopSignal(string stopCode, string pid)
@@ -30,10 +28,8 @@ namespace AntiRansomware.Shared
             using var sw = new StreamWriter(pipeClient);
             // The watcher receives the pid immediately followed by the stop code on one line, with
             // no separator between them.
-            string stopMessage = pid + stopCode;
-            sw.WriteLine(stopMessage);
+            sw.WriteLine(pid + stopCode);
             sw.Flush();
-            return;
         }
     }
 }
