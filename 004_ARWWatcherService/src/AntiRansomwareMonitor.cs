@@ -11,39 +11,39 @@ namespace ARWWatcherService
 {
     public class AntiRansomwareMonitor : IDisposable
     {
-        private static bool _windowsIsShutingdown;
+        private static bool _windowsIsShuttingDown;
         private static bool _lostAntiRansomwareConnection;
         private Action<string> _logaction;
         private SessionEndingEventHandler _sessionEndingEventHandler;
         private SessionSwitchEventHandler _sessionSwitchEventHandler;
         private SessionEndedEventHandler _sessionEndedEventHandler;
-        private EventHandler _eventHandler;
+        private EventHandler _eventsThreadShutdownEventHandler;
 
         public void Start(string pId,string antiRansomwareExecutablePath, string antiRansomwareProcessName, CancellationToken token,Action<string>  logAction)
         {
             _logaction = logAction;
-            _windowsIsShutingdown = false;
+            _windowsIsShuttingDown = false;
             AttachWindowsEvents();
             try
             {
                 while (!token.IsCancellationRequested)
                 {
-                    var proname = Process.GetProcessesByName(antiRansomwareProcessName);
+                    var processes = Process.GetProcessesByName(antiRansomwareProcessName);
                     var systemInfo = (SystemInformation)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("C01B9BA0-BEA7-41BA-B604-D0A36F469133")));
 
-                    if (!systemInfo.RebootRequired && !_windowsIsShutingdown)
+                    if (!systemInfo.RebootRequired && !_windowsIsShuttingDown)
                     {
-                        if (proname.Length == 0 ||
-                            proname.All(ar => ar.Id != int.Parse(pId)))
+                        if (processes.Length == 0 ||
+                            processes.All(process => process.Id != int.Parse(pId)))
                         {
-                            logAction.Invoke("proname.Length == 0:" + (proname.Length == 0));
-                            if (proname.Length != 0)
+                            logAction.Invoke("proname.Length == 0:" + (processes.Length == 0));
+                            if (processes.Length != 0)
                             {
-                                logAction.Invoke("proname[0].Id != int.Parse(pId):" + proname[0].Id);
+                                logAction.Invoke("proname[0].Id != int.Parse(pId):" + processes[0].Id);
                             }
 
                             logAction.Invoke("Not-Ok");
-                            foreach (var process in proname) process.Dispose();
+                            foreach (var process in processes) process.Dispose();
                             SwitchToSafeModeIfWindowsIsNotShuttingDown(antiRansomwareExecutablePath,logAction,token);
 
                             Thread.Sleep(2000);
@@ -51,7 +51,7 @@ namespace ARWWatcherService
                         }
                     }
 
-                    foreach (var process in proname) process.Dispose();
+                    foreach (var process in processes) process.Dispose();
                     if (_lostAntiRansomwareConnection)
                     {
                         logAction.Invoke("reset WindowsRuntimeModeProxy");
@@ -76,13 +76,13 @@ namespace ARWWatcherService
             logAction.Invoke("waitforWindowsShutDownTime");
 
             int waitforWindowsShutDownTime = 10000;
-            while (waitforWindowsShutDownTime>0 && !_windowsIsShutingdown && !token.IsCancellationRequested)
+            while (waitforWindowsShutDownTime>0 && !_windowsIsShuttingDown && !token.IsCancellationRequested)
             {
                 waitforWindowsShutDownTime -= 100;
                 Thread.Sleep(100);
             }
 
-            if (_windowsIsShutingdown || token.IsCancellationRequested)
+            if (_windowsIsShuttingDown || token.IsCancellationRequested)
             {
                 logAction.Invoke("False alarm windows is shutting down.");
                 return;
@@ -91,7 +91,7 @@ namespace ARWWatcherService
             _lostAntiRansomwareConnection = true;
 
             logAction.Invoke("_windowsIsShutingdown = false");
-            AntiRansomware.Shared.WindowsRuntimeModelHelper.WindowsRuntimeModeProxy.ShutdownToSafemode(antiRansomwareExecutablePath, t => { logAction.Invoke(t); });
+            AntiRansomware.Shared.WindowsRuntimeModelHelper.WindowsRuntimeModeProxy.ShutdownToSafemode(antiRansomwareExecutablePath, logAction);
 
           
         }
@@ -101,11 +101,11 @@ namespace ARWWatcherService
             _sessionEndingEventHandler = new SessionEndingEventHandler(SystemEventsOnSessionEnding);
             _sessionSwitchEventHandler = new SessionSwitchEventHandler(SystemEventsOnSessionSwitch);
             _sessionEndedEventHandler = new SessionEndedEventHandler(SystemEventsOnSessionEnded);
-            _eventHandler = new EventHandler(SystemEvents_EventsThreadShutdown);
+            _eventsThreadShutdownEventHandler = new EventHandler(SystemEvents_EventsThreadShutdown);
             SystemEvents.SessionEnding += _sessionEndingEventHandler;
             SystemEvents.SessionSwitch += _sessionSwitchEventHandler;
             SystemEvents.SessionEnded += _sessionEndedEventHandler;
-            SystemEvents.EventsThreadShutdown += _eventHandler;
+            SystemEvents.EventsThreadShutdown += _eventsThreadShutdownEventHandler;
         }
 
         private void SystemEvents_EventsThreadShutdown(object sender, EventArgs e)
@@ -119,7 +119,7 @@ namespace ARWWatcherService
             SystemEvents.SessionEnding -= _sessionEndingEventHandler;
             SystemEvents.SessionSwitch -= _sessionSwitchEventHandler;
             SystemEvents.SessionEnded -= _sessionEndedEventHandler;
-            SystemEvents.EventsThreadShutdown -= _eventHandler;
+            SystemEvents.EventsThreadShutdown -= _eventsThreadShutdownEventHandler;
         }
         private void SystemEventsOnSessionEnded(object sender, SessionEndedEventArgs e)
         {
@@ -151,7 +151,7 @@ namespace ARWWatcherService
         private void WindowsShutsDown()
         {
             _logaction.Invoke("WindowsShutsDown");
-            _windowsIsShutingdown = true;
+            _windowsIsShuttingDown = true;
         }
 
      
