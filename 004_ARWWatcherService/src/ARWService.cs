@@ -18,7 +18,7 @@ namespace ARWWatcherService
     public class ARWService : ServiceBase
     {
         private AntiRansomwareMonitor _watcher;
-        private CancellationTokenSource _cTokenSource;
+        private CancellationTokenSource _cancellationTokenSource;
         private  string _pid;
         private string _stopCode;
         private IContainer components;
@@ -35,7 +35,7 @@ namespace ARWWatcherService
         protected override void OnStart(string[] args)
         {
             WriteEventlogMessage("OnStart");
-            _cTokenSource = new CancellationTokenSource();
+            _cancellationTokenSource = new CancellationTokenSource();
             _watcher = new AntiRansomwareMonitor();
             _pid = args[0];
             _stopCode = args[1];
@@ -44,7 +44,7 @@ namespace ARWWatcherService
             if (CheckIfDataValid(antiRansomwareProcessName, _pid))
             {
                 StartServer();
-                var t = new Task(() => { _watcher.Start(_pid, antiRansomwareExecutablePath, antiRansomwareProcessName, _cTokenSource.Token, WriteEventlogMessage); });
+                var t = new Task(() => { _watcher.Start(_pid, antiRansomwareExecutablePath, antiRansomwareProcessName, _cancellationTokenSource.Token, WriteEventlogMessage); });
                 t.Start();
 
                 WriteEventlogMessage("After-OnStart");
@@ -59,8 +59,8 @@ namespace ARWWatcherService
         private bool CheckIfDataValid(string antiRansomwareProcessName, string pId)
         {
             WriteEventlogMessage("antiRansomwareProcessName " + antiRansomwareProcessName + "pId" + pId);
-            var proname = Process.GetProcessesByName(antiRansomwareProcessName);
-            if (proname.Length == 0 || proname.All(ar => ar.Id != int.Parse(pId)))
+            var processes = Process.GetProcessesByName(antiRansomwareProcessName);
+            if (processes.Length == 0 || processes.All(process => process.Id != int.Parse(pId)))
             {
                 return false;
             }
@@ -71,7 +71,7 @@ namespace ARWWatcherService
         private void MyStop()
         {
             WriteEventlogMessage("MyStop");
-            _cTokenSource.Cancel();
+            _cancellationTokenSource.Cancel();
             Environment.Exit(0);
         }
 
@@ -90,16 +90,16 @@ namespace ARWWatcherService
                 // A new server waits for the next client once one has gone without the stop code.
                 while (true)
                 {
-                    using (var srv = new NamedPipeServerStream("ARWPipe"))
+                    using (var server = new NamedPipeServerStream("ARWPipe"))
                     {
-                        srv.WaitForConnection();
-                        using (var reqS = new StreamReader(srv))
+                        server.WaitForConnection();
+                        using (var reader = new StreamReader(server))
                         {
-                            using (var resS = new StreamWriter(srv))
+                            using (var writer = new StreamWriter(server))
                             {
                                 while (true)
                                 {
-                                    String request = reqS.ReadLine();
+                                    String request = reader.ReadLine();
                                     if (request == null)
                                     {
                                         break;
@@ -224,7 +224,7 @@ namespace ARWWatcherService
         }
 
 
-        public static void StartService(string pid,string _stopCode, string antiRansomwareExecutablePath, string antiRansomwareProcessName)
+        public static void StartService(string pid, string stopCode, string antiRansomwareExecutablePath, string antiRansomwareProcessName)
         {
 
             if (!IsInstalled()) return;
@@ -233,14 +233,14 @@ namespace ARWWatcherService
             {
                 if (controller.Status != ServiceControllerStatus.Running)
                 {
-                    controller.Start(new[] { pid,_stopCode,antiRansomwareExecutablePath, antiRansomwareProcessName });
+                    controller.Start(new[] { pid, stopCode, antiRansomwareExecutablePath, antiRansomwareProcessName });
                     controller.WaitForStatus(ServiceControllerStatus.Running,
                         TimeSpan.FromSeconds(10));
                 }
             }
         }
 
-        public static void StopService(string pid, string _stopCode)
+        public static void StopService(string pid, string stopCode)
         {
 
             if (!IsInstalled()) return;
@@ -248,7 +248,7 @@ namespace ARWWatcherService
             {
                 if (controller.Status != ServiceControllerStatus.Stopped)
                 {
-                    PipeHelper.SendStopSignal(_stopCode, pid);
+                    PipeHelper.SendStopSignal(stopCode, pid);
                 }
             }
         }

@@ -10,8 +10,8 @@ namespace ARWWatcherService
     public class ProjectInstaller : Installer
     {
         private IContainer components;
-        private ServiceProcessInstaller serviceProcessInstaller1;
-        private ServiceInstaller serviceInstaller1;
+        private ServiceProcessInstaller serviceProcessInstaller;
+        private ServiceInstaller serviceInstaller;
 
         public ProjectInstaller()
         {
@@ -29,15 +29,15 @@ namespace ARWWatcherService
 
         private void InitializeComponent()
         {
-            this.serviceProcessInstaller1 = new ServiceProcessInstaller();
-            this.serviceInstaller1 = new ServiceInstaller();
-            this.serviceProcessInstaller1.Account = ServiceAccount.LocalSystem;
-            this.serviceProcessInstaller1.Password = null;
-            this.serviceProcessInstaller1.Username = null;
-            this.serviceInstaller1.ServiceName = "ARWWatcherService";
+            this.serviceProcessInstaller = new ServiceProcessInstaller();
+            this.serviceInstaller = new ServiceInstaller();
+            this.serviceProcessInstaller.Account = ServiceAccount.LocalSystem;
+            this.serviceProcessInstaller.Password = null;
+            this.serviceProcessInstaller.Username = null;
+            this.serviceInstaller.ServiceName = "ARWWatcherService";
             Installers.AddRange(new System.Configuration.Install.Installer[] {
-        this.serviceProcessInstaller1,
-        this.serviceInstaller1});
+        this.serviceProcessInstaller,
+        this.serviceInstaller});
         }
     }
 
