@@ -10,7 +10,7 @@ namespace UndoWindowsSafeMode
             WriteEventlogMessage("UndoWindowsSafeMode:Start switch to windows-normal-mode");
             // Start and end entries bracket the reversal, so an event log showing only the start
             // entry means the reversal threw or never returned.
-            WindowsRuntimeModeProxy.ReverseAllChangesToDefault((WriteEventlogMessage), true);
+            WindowsRuntimeModeProxy.ReverseAllChangesToDefault(WriteEventlogMessage, true);
             WriteEventlogMessage("UndoWindowsSafeMode:End switch to windows-normal-mode");
         }
 
@@ -18,10 +18,10 @@ namespace UndoWindowsSafeMode
         {
             // Writing needs the "AntiRansomware" source to be registered already, or WriteEntry
             // throws.
-            EventLog aEventLog = new EventLog();
-            aEventLog.Source = "AntiRansomware";
-            aEventLog.WriteEntry(message, EventLogEntryType.Information);
-            aEventLog.Close();
+            EventLog eventLog = new EventLog();
+            eventLog.Source = "AntiRansomware";
+            eventLog.WriteEntry(message, EventLogEntryType.Information);
+            eventLog.Close();
         }
     }
 }
