@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using System.IO;
 using System.IO.Pipes;
-using System.Security.Principal;
 
 
 
@@ -13,10 +12,7 @@ namespace PipeWriter
     {
         static void Main(string[] args)
         {
-            var t = new Task(() =>
-            {
-                SendRequestThroughPipe();
-            });
+            var t = new Task(SendRequestThroughPipe);
 
             t.Start();
             // Wait returns after at most 3000 ms whether or not the task finished; Main then
