@@ -58,7 +58,7 @@ namespace AntiRansomware.Service.FileSystemScanHelper
         private static uint GetClusterSize(string drive)
         {
             uint secsPerClust = 0, dummy;
-            bool result = Win32Api.GetDiskFreeSpace(drive + ":\\", out secsPerClust,
+            Win32Api.GetDiskFreeSpace(drive + ":\\", out secsPerClust,
                 out dummy, out dummy, out dummy);
             return secsPerClust;
         }
@@ -73,7 +73,7 @@ namespace AntiRansomware.Service.FileSystemScanHelper
         private static uint GetSectorSize(string drive)
         {
             uint bytesPerSec = 0, dummy;
-            bool result = Win32Api.GetDiskFreeSpace(drive + ":\\", out dummy,
+            Win32Api.GetDiskFreeSpace(drive + ":\\", out dummy,
                 out bytesPerSec, out dummy, out dummy);
             return bytesPerSec;
         }
@@ -87,7 +87,7 @@ namespace AntiRansomware.Service.FileSystemScanHelper
             // The "\\.\C:" form opens the raw volume rather than its root folder, which is what
             // allows byte offsets from the volume start. Write sharing is granted because the
             // mounted volume stays in use by the system while it is read.
-            var sh = Win32Api.CreateFile("\\\\.\\" + drive + ":",
+            var handle = Win32Api.CreateFile("\\\\.\\" + drive + ":",
                 Win32Api.EFileAccess.GenericRead,
                 Win32Api.EFileShareMode.Read | Win32Api.EFileShareMode.Write,
                 IntPtr.Zero,
@@ -95,11 +95,11 @@ namespace AntiRansomware.Service.FileSystemScanHelper
                 Win32Api.EFileAttributes.Readonly, IntPtr.Zero);
             // Last error is captured right after CreateFile, before any other call can overwrite
             // it.
-            if (sh.IsInvalid)
+            if (handle.IsInvalid)
                 throw new IOException(
                     "CreateFile() returned invalid handle",
                     new Win32Exception(Marshal.GetLastWin32Error()));
-            return sh;
+            return handle;
         }
 
         /// <summary>
@@ -134,14 +134,14 @@ namespace AntiRansomware.Service.FileSystemScanHelper
             // bytes at 512 per sector reads 3 sectors, 1536 bytes.
             var sectors = (int) Math.Ceiling((decimal) length / BytesPerSector);
 
-            var temp = ReadSectors(fromSector, sectors);
+            var sectorBytes = ReadSectors(fromSector, sectors);
 
             // Trimming is only needed when length is not a sector multiple; otherwise the sector
             // buffer is already the exact size.
             if (length % BytesPerSector != 0)
-                return temp.Take(length).ToArray();
+                return sectorBytes.Take(length).ToArray();
 
-            return temp;
+            return sectorBytes;
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace AntiRansomware.Service.FileSystemScanHelper
 {
     public class NtfsScanner : IDisposable, IDriveScanner
     {
-        private long _off;
+        private long _mftEntryOffset;
         /// <summary>
         /// Returns a sector number, not a byte offset. Example: MFT cluster 786432 with 8 sectors
         /// per cluster gives sector 6291456.
@@ -46,19 +46,19 @@ namespace AntiRansomware.Service.FileSystemScanHelper
         {
             // 24 bytes is enough of the resident header to read the offset of the attribute
             // content.
-            if (!IsWithin(mftEntry, offset, 24))
+            if (!IsWithin(mftEntry, offset, MftResidentAttributeHeaderOffsets.ResidentUnnamedAttributeLength))
                 return;
-            var off = offset + (int)(ByteOrderConverter.LittleEndianToLong(mftEntry, MftResidentAttributeHeaderOffsets.OffsetToAttribute, offset));
+            var contentOffset = offset + (int)(ByteOrderConverter.LittleEndianToLong(mftEntry, MftResidentAttributeHeaderOffsets.OffsetToAttribute, offset));
             // 66 bytes is the fixed part of the file name attribute. The UTF-16 name starts right
             // after it.
-            if (!IsWithin(mftEntry, off, 66))
+            if (!IsWithin(mftEntry, contentOffset, MftAttributeFile.FileName))
                 return;
 
-            var fileNameLength = mftEntry[off + MftAttributeFile.FileNameLength];
+            var fileNameLength = mftEntry[contentOffset + MftAttributeFile.FileNameLength];
             // FileNameLength counts UTF-16 characters, so the byte span is twice that.
-            if (!IsWithin(mftEntry, off + 66, fileNameLength * 2))
+            if (!IsWithin(mftEntry, contentOffset + MftAttributeFile.FileName, fileNameLength * 2))
                 return;
-            var name = String.Intern(Encoding.Unicode.GetString(mftEntry, off + 66, fileNameLength * 2));
+            var name = String.Intern(Encoding.Unicode.GetString(mftEntry, contentOffset + MftAttributeFile.FileName, fileNameLength * 2));
 
             // With several file name attributes, a longer name normally replaces a shorter one.
             // The exception is when the current name is not 8 characters long, the new one is at
@@ -81,20 +81,20 @@ namespace AntiRansomware.Service.FileSystemScanHelper
 
             // Sizes set here can later be overwritten by the data attribute, which follows the
             // file name attribute in the record.
-            entry.RealSize = ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.RealSize, off);
-            entry.ParentId = (ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.FileReferenceToParent, off);
-            entry.AllocatedSize = ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.AllocatedSize, off);
-            entry.Attributes = TransformAttributes((MftAttributeFileFlags)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.FileFlags, off));
+            entry.RealSize = ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.RealSize, contentOffset);
+            entry.ParentId = (ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.FileReferenceToParent, contentOffset);
+            entry.AllocatedSize = ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.AllocatedSize, contentOffset);
+            entry.Attributes = TransformAttributes((MftAttributeFileFlags)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.FileFlags, contentOffset));
             // attention: we will discard the attributes stored in the index allocation because they mostliy contain zeros!
             if (entry.LastAccessTime == DateTime.MinValue)
                 entry.LastAccessTime = ByteOrderConverter.NtfsFileTimeToDateTime(
-                    (ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.FileAccessTime, off));
+                    (ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.FileAccessTime, contentOffset));
             if (entry.CreationTime == DateTime.MinValue)
                 entry.CreationTime = ByteOrderConverter.NtfsFileTimeToDateTime(
-                    (ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.FileCreationTime, off));
+                    (ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.FileCreationTime, contentOffset));
             if (entry.ModificationTime == DateTime.MinValue)
                 entry.ModificationTime = ByteOrderConverter.NtfsFileTimeToDateTime(
-                    (ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.FileModificationTime, off));
+                    (ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.FileModificationTime, contentOffset));
         }
 
         private static FileAttributes TransformAttributes(MftAttributeFileFlags flags)
@@ -137,7 +137,7 @@ namespace AntiRansomware.Service.FileSystemScanHelper
             return result;
         }
 
-        private void AddDataAttributeInformationsToEntry(int offset, byte[] mftEntry, int BytesPerCluster, FileEntry entry)
+        private void AddDataAttributeInformationsToEntry(int offset, byte[] mftEntry, int bytesPerCluster, FileEntry entry)
         {
             if (!IsWithin(mftEntry, offset, 64))
                 return;
@@ -158,17 +158,17 @@ namespace AntiRansomware.Service.FileSystemScanHelper
             if (entry.Id == 281474976726702)
                 AbstractApplication.Log.Debug("NtfsScanner: GetFileEntryFromMftEntry - ");
 
-            if (!IsWithin(mftEntry, offset, 24))
+            if (!IsWithin(mftEntry, offset, MftResidentAttributeHeaderOffsets.ResidentUnnamedAttributeLength))
                 return;
-            var off = offset + (int)(ByteOrderConverter.LittleEndianToLong(mftEntry, MftResidentAttributeHeaderOffsets.OffsetToAttribute, offset));
+            var contentOffset = offset + (int)(ByteOrderConverter.LittleEndianToLong(mftEntry, MftResidentAttributeHeaderOffsets.OffsetToAttribute, offset));
             // 72 bytes covers every field read below, up to the USN and quota values.
-            if (!IsWithin(mftEntry, off, 72))
+            if (!IsWithin(mftEntry, contentOffset, 72))
                 return;
-            entry.LastAccessTime = ByteOrderConverter.NtfsFileTimeToDateTime((ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeStandardInformation.FileAccessTime, off));
-            entry.CreationTime = ByteOrderConverter.NtfsFileTimeToDateTime((ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeStandardInformation.FileCreationTime, off));
-            entry.ModificationTime = ByteOrderConverter.NtfsFileTimeToDateTime((ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeStandardInformation.FileModificationTime, off));
-            entry.Usn = (ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeStandardInformation.UpdateSequenceNumber, off);
-            entry.Quota = (ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeStandardInformation.QuotaCharged, off);
+            entry.LastAccessTime = ByteOrderConverter.NtfsFileTimeToDateTime((ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeStandardInformation.FileAccessTime, contentOffset));
+            entry.CreationTime = ByteOrderConverter.NtfsFileTimeToDateTime((ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeStandardInformation.FileCreationTime, contentOffset));
+            entry.ModificationTime = ByteOrderConverter.NtfsFileTimeToDateTime((ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeStandardInformation.FileModificationTime, contentOffset));
+            entry.Usn = (ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeStandardInformation.UpdateSequenceNumber, contentOffset);
+            entry.Quota = (ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeStandardInformation.QuotaCharged, contentOffset);
         }
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace AntiRansomware.Service.FileSystemScanHelper
         {
             var f = new FileEntry();
             // 0x46494c45 = FILE
-            if (mftEntry[0] == (byte)0x46 && mftEntry[1] == (byte)0x49 && mftEntry[2] == (byte)0x4c && mftEntry[3] == (byte)0x45)
+            if (mftEntry[0] == 0x46 && mftEntry[1] == 0x49 && mftEntry[2] == 0x4c && mftEntry[3] == 0x45)
             {
                 var fileType = ByteOrderConverter.LittleEndianToLong(mftEntry, Mft.FileType);
 
@@ -233,27 +233,22 @@ namespace AntiRansomware.Service.FileSystemScanHelper
 
                     var firstAttributeOffset = (int)ByteOrderConverter.LittleEndianToLong(mftEntry, Mft.FirstAttribute);
 
-                    var attributes = GetAttributesEx(mftEntry);
-
                     foreach(var attribute in GetAttributesEx(mftEntry))
                     {
 
                         {
                             if (attribute.AttributeType == MftAttributeType.FileName)
                             {
-                                var subOffset0 = firstAttributeOffset;
-                                AddFileAttributeInformationsToEntry(subOffset0,
+                                AddFileAttributeInformationsToEntry(firstAttributeOffset,
                                     mftEntry, f);
                             }
                             else if (attribute.AttributeType == MftAttributeType.StandardInformation)
                             {
-                                var subOffset1 = firstAttributeOffset;
-                                AddStandardInformationToEntry(subOffset1, mftEntry, f);
+                                AddStandardInformationToEntry(firstAttributeOffset, mftEntry, f);
                             }
                             else if (attribute.AttributeType == MftAttributeType.Data)
                             {
-                                var subOffset2 = firstAttributeOffset;
-                                AddDataAttributeInformationsToEntry(subOffset2, mftEntry, bytesPerCluster, f);
+                                AddDataAttributeInformationsToEntry(firstAttributeOffset, mftEntry, bytesPerCluster, f);
                                 continue;
                             }
 
@@ -269,18 +264,18 @@ namespace AntiRansomware.Service.FileSystemScanHelper
 
         private List<DataRun> GetMftFileDataruns(DiskReader reader)
         {
-            var bootSector = reader.Read(0, 512);
-            var MFTsector = GetMftSectorFromBootSector(bootSector);
-            var MftEntry = reader.Read(MFTsector, 1024);
+            var bootSector = reader.Read(0, BootSector.Length);
+            var mftSector = GetMftSectorFromBootSector(bootSector);
+            var mftEntry = reader.Read(mftSector, Mft.SingleEntryLength);
             // Sums the lengths of the attributes before the first $DATA attribute (type 0x80) to
             // find its offset. Without a $DATA attribute, the lengths of all listed attributes are
             // summed.
-            var offset = GetAttributesEx(MftEntry).TakeWhile(p => p.AttributeType != 0x80).Sum(p => p.Length) +
-                (int)ByteOrderConverter.LittleEndianToLong(MftEntry, Mft.FirstAttribute);
-            return MFTDataRuns(MftEntry, offset);
+            var offset = GetAttributesEx(mftEntry).TakeWhile(p => p.AttributeType != MftAttributeType.Data).Sum(p => p.Length) +
+                (int)ByteOrderConverter.LittleEndianToLong(mftEntry, Mft.FirstAttribute);
+            return MFTDataRuns(mftEntry, offset);
         }
 
-        private bool IsScanable(string drive)
+        private bool IsScannable(string drive)
         {
             return IsNtfs(drive) && Privileges.HasBackupAndRestorePrivileges;
         }
@@ -328,33 +323,33 @@ namespace AntiRansomware.Service.FileSystemScanHelper
             var fileEntries = new ConcurrentQueue<FileEntry>();
             // A drive that is not NTFS, or a caller without backup and restore privileges, gives
             // an empty result, not an exception.
-            if (IsScanable(drive))
+            if (IsScannable(drive))
             {
-                using (var reader1 = new DiskReader(drive))
+                using (var mftReader = new DiskReader(drive))
                 {
-                    var largestPlaces = GetMftFileDataruns(reader1);
+                    var mftDataRuns = GetMftFileDataruns(mftReader);
                     // Each data run is read in parallel with its own DiskReader so that seeks do
                     // not interfere. The ConcurrentQueue takes concurrent enqueues, and the result
                     // order varies between runs.
-                    Parallel.ForEach(largestPlaces, dr =>
+                    Parallel.ForEach(mftDataRuns, dataRun =>
                     {
                         using (var reader = new DiskReader(drive))
                         {
                             // Place is in clusters, and Seek takes sectors.
-                            reader.Seek(dr.Place * reader.SectorsPerCluster);
+                            reader.Seek(dataRun.Place * reader.SectorsPerCluster);
                             var currentOffset = 0;
 
                             do
                             {
-                                var mftEntry = new byte[1024];
+                                var mftEntry = new byte[Mft.SingleEntryLength];
 
-                                reader.Read(mftEntry, 1024);
-                                _off = dr.Place * reader.SectorsPerCluster * reader.BytesPerSector + currentOffset;
+                                reader.Read(mftEntry, Mft.SingleEntryLength);
+                                _mftEntryOffset = dataRun.Place * reader.SectorsPerCluster * reader.BytesPerSector + currentOffset;
 
                                 AddMftEntryToList(reader, fileEntries, mftEntry);
-                                currentOffset += 1024;
+                                currentOffset += Mft.SingleEntryLength;
                             }
-                            while (((currentOffset / reader.BytesPerSector) / reader.SectorsPerCluster) < dr.Length);
+                            while (((currentOffset / reader.BytesPerSector) / reader.SectorsPerCluster) < dataRun.Length);
                         }
                     });
                 }
@@ -364,17 +359,17 @@ namespace AntiRansomware.Service.FileSystemScanHelper
 
         public List<FileEntry> Scan(string drive)
         {
-            var fi = ScanInternal(drive).ToList();
-            CreatePaths(fi,drive[0].ToString());
-            return fi;
+            var entries = ScanInternal(drive).ToList();
+            CreatePaths(entries,drive[0].ToString());
+            return entries;
         }
 
         public IEnumerable<FileEntry> ScanEnumerable(string drive)
         {
             // Every entry must be collected before paths are built, because a parent can appear
             // anywhere in the list.
-            var fi = ScanInternal(drive).ToList();
-            return CreatePathsEnumerable(fi, drive[0].ToString());
+            var entries = ScanInternal(drive).ToList();
+            return CreatePathsEnumerable(entries, drive[0].ToString());
         }
 
         /// <summary>
@@ -404,7 +399,7 @@ namespace AntiRansomware.Service.FileSystemScanHelper
             }
             catch (Exception e)
             {
-                var asta = new Exception("Problem generating the dictionary, probably same file id's", e);
+                var exception = new Exception("Problem generating the dictionary, probably same file id's", e);
                 var duplicates = entries.GroupBy(x => x.Id)
                     .Where(g => g.Count() > 1)
                     .ToList();
@@ -412,15 +407,14 @@ namespace AntiRansomware.Service.FileSystemScanHelper
                 // small.
                 if (duplicates.Count > 5)
                     duplicates = duplicates.Take(4).ToList();
-                asta.Data.Add("Entries", duplicates);
-                throw asta;
+                exception.Data.Add("Entries", duplicates);
+                throw exception;
             }
 
             foreach (var entry in entries)
             {
                 var parentEntry = entry;
-                var name = string.Empty;
-                name = parentEntry.Name;
+                var name = parentEntry.Name;
 
                 // The walk ends at an entry that is its own parent, such as the root directory, or
                 // at a parent missing from the list, for example when only deleted files were
@@ -481,21 +475,20 @@ namespace AntiRansomware.Service.FileSystemScanHelper
             }
             catch (Exception e)
             {
-                var asta = new Exception("Problem generating the dictionary, probably same file id's",e);
+                var exception = new Exception("Problem generating the dictionary, probably same file id's",e);
                 var duplicates = entries.GroupBy(x => x.Id)
                     .Where(g => g.Count() > 1)
                     .ToList();
                 if (duplicates.Count > 5)
                     duplicates = duplicates.Take(4).ToList();
-                asta.Data.Add("Entries", duplicates);
-                throw asta;
+                exception.Data.Add("Entries", duplicates);
+                throw exception;
             }
 
             foreach (var entry in entries)
             {
                 var parentEntry = entry;
-                var name = string.Empty;
-                name = parentEntry.Name;
+                var name = parentEntry.Name;
 
                 // Unlike the enumerable version, every name is rebuilt up to the root, without
                 // reusing parent paths.
@@ -527,9 +520,9 @@ namespace AntiRansomware.Service.FileSystemScanHelper
         private void AddMftEntryToList(DiskReader reader,
                                 ConcurrentQueue<FileEntry> fileEntries, byte[] mftEntry)
         {
-            var fes = GetFileEntryFromMftEntry(mftEntry, reader.SectorsPerCluster * reader.BytesPerSector);
-            if (fes != null)
-                fileEntries.Enqueue(fes);
+            var fileEntry = GetFileEntryFromMftEntry(mftEntry, reader.SectorsPerCluster * reader.BytesPerSector);
+            if (fileEntry != null)
+                fileEntries.Enqueue(fileEntry);
         }
 
         public List<DataRun> MFTDataRuns(byte[] buffer, int attributeOffset)
@@ -550,21 +543,21 @@ namespace AntiRansomware.Service.FileSystemScanHelper
                 // The header byte's low nibble is the byte count of the run length and its high
                 // nibble that of the run offset. Example: 0x31 means one length byte and three
                 // offset bytes, five bytes including the header.
-                var close = (byte)current % 16;
-                var far = (byte)current / 16;
+                var lengthSize = current % 16;
+                var offsetSize = current / 16;
 
-                var offsetCount = close + far + 1;
+                var runSize = lengthSize + offsetSize + 1;
                 // Stops when a run would reach the attribute's declared length, so bytes of the
                 // next attribute are never parsed as runs.
-                if (runOffset + offsetCount >= length)
+                if (runOffset + runSize >= length)
                     break;
-                if (!IsWithin(buffer, attributeOffset + runOffset, offsetCount))
+                if (!IsWithin(buffer, attributeOffset + runOffset, runSize))
                     break;
-                var runData = new Byte[offsetCount];
-                Array.Copy(buffer, attributeOffset + runOffset, runData, 0, offsetCount);
+                var runData = new Byte[runSize];
+                Array.Copy(buffer, attributeOffset + runOffset, runData, 0, runSize);
 
                 result.Add(new DataRun(runData));
-                runOffset = runOffset + offsetCount;
+                runOffset = runOffset + runSize;
             }
 
             // Each run offset is relative to the previous run, except the first, which is
@@ -591,45 +584,44 @@ namespace AntiRansomware.Service.FileSystemScanHelper
 
             public DataRun(byte[] buffer)
             {
-                var far = (byte)buffer[0] % 16;
-                var close = (byte)buffer[0] / 16;
+                var lengthSize = buffer[0] % 16;
+                var offsetSize = buffer[0] / 16;
 
                 // Field sizes over 8 bytes do not fit a long. Such a run keeps Length and Place at
                 // zero.
-                if (far > 8 || close > 8)
+                if (lengthSize > 8 || offsetSize > 8)
                     return;
 
-                var farBuffer = new byte[8];
-                var closeBuffer = new byte[8];
+                var lengthBuffer = new byte[8];
+                var offsetBuffer = new byte[8];
 
                 // The length bytes come right after the header and the offset bytes follow them.
                 // Copying into 8-byte zeroed buffers zero-extends both.
-                Array.Copy(buffer, 1, farBuffer, 0, far);
-                Array.Copy(buffer, far + 1, closeBuffer, 0, close);
+                Array.Copy(buffer, 1, lengthBuffer, 0, lengthSize);
+                Array.Copy(buffer, lengthSize + 1, offsetBuffer, 0, offsetSize);
 
-                _length = BitConverter.ToInt64(farBuffer, 0);
+                _length = BitConverter.ToInt64(lengthBuffer, 0);
 
                 if (_length < 0)
                     _length = 0;
 
                 // A set top bit in the highest offset byte means a negative relative offset.
-                if (close > 0 && closeBuffer[close - 1] >= 0x80)
+                if (offsetSize > 0 && offsetBuffer[offsetSize - 1] >= 0x80)
                 {
-                    _place = BitConverter.ToInt64(closeBuffer, 0);
+                    _place = BitConverter.ToInt64(offsetBuffer, 0);
                     // Turns the sign-extended two's complement value into its magnitude and sets
                     // IsNegative. Example: one offset byte 0xF0 gives (240 ^ 255) + 1 = 16, so -16
                     // is stored as 16.
-                    _place = (_place ^ (long)Math.Pow(256, close) - 1) + 1;
+                    _place = (_place ^ (long)Math.Pow(256, offsetSize) - 1) + 1;
                     _isNegative = true;
                 }
                 else
-                    _place = BitConverter.ToInt64(closeBuffer, 0);
+                    _place = BitConverter.ToInt64(offsetBuffer, 0);
             }
 
             public long Place { get { return _place; } set { _place = value; } }
             public long Length { get { return _length; } }
             public bool IsNegative { get { return _isNegative; } }
-            public long Place1 { get { return _place; } set { _place = value; } }
         }
         private List<AttributeTypeAndLength> GetAttributesEx(byte[] buffer)
         {

@@ -74,9 +74,7 @@ namespace AntiRansomware.Service.FileSystemScanHelper
             // reads "C:\*".
             directory += ":\\";
 
-            IEnumerable<FileEntry> rt = FindAllFilesInInternal(directory);
-
-            return rt;
+            return FindAllFilesInInternal(directory);
         }
 
         /// <summary>
@@ -115,11 +113,11 @@ namespace AntiRansomware.Service.FileSystemScanHelper
                         {
                             Name = findData.cFileName,
                             Path = directory,
-                            RealSize = ((long)findData.nFileSizeHigh << 32) + (long)findData.nFileSizeLow,
+                            RealSize = ((long)findData.nFileSizeHigh << 32) + findData.nFileSizeLow,
                             Id = (ulong)(_id),
                             FileType = 1,
                             Attributes = (System.IO.FileAttributes)findData.dwFileAttributes
-                        }; ;
+                        };
                     }
                     else
                     {
@@ -128,14 +126,12 @@ namespace AntiRansomware.Service.FileSystemScanHelper
                         // volumes.
                         if (findData.cFileName != "." && findData.cFileName != ".." && (findData.dwFileAttributes & (uint)FileAttributes.ReparsePoint) == 0 && (findData.dwFileAttributes & (uint)FileAttributes.Directory) != 0)
                         {
-                            ulong fileSize = 0;
-
                             _id++;
-                            FileEntry rtDir = new FileEntry()
+                            FileEntry directoryEntry = new FileEntry()
                             {
                                 Name = findData.cFileName,
                                 Path = directory,
-                                RealSize = (long)fileSize,
+                                RealSize = 0,
                                 Id = (ulong)(_id),
                                 FileType = 2,
                                 Attributes = (System.IO.FileAttributes)findData.dwFileAttributes
@@ -153,14 +149,14 @@ namespace AntiRansomware.Service.FileSystemScanHelper
                                 // entries keep the one their own directory gave them.
                                 if (item.ParentId == 0)
                                 {
-                                    item.ParentId = rtDir.Id;
+                                    item.ParentId = directoryEntry.Id;
                                 }
 
                                 yield return item;
                             }
 
                             // Directory entries are produced after their contents, not before.
-                            yield return rtDir;
+                            yield return directoryEntry;
                         }
 
                     }
@@ -183,7 +179,7 @@ namespace AntiRansomware.Service.FileSystemScanHelper
         public List<FileEntry> ScanAll(bool includeRemovable = false)
         {
 
-            List<FileEntry> rt = new List<FileEntry>();
+            List<FileEntry> fileEntries = new List<FileEntry>();
 
             foreach (var drive in DriveInfo.GetDrives())
             {
@@ -194,7 +190,7 @@ namespace AntiRansomware.Service.FileSystemScanHelper
                     if ((drive.DriveType == DriveType.Fixed || drive.DriveType == DriveType.Removable) && drive.IsReady && drive.DriveFormat == "NTFS")
                     {
                         scanned = ScanEnumerable(drive.Name[0].ToString()).ToList();
-                        rt.AddRange(scanned);
+                        fileEntries.AddRange(scanned);
                     }
                 }
                 else
@@ -203,19 +199,17 @@ namespace AntiRansomware.Service.FileSystemScanHelper
                     {
                         scanned = ScanEnumerable(drive.Name[0].ToString()).ToList();
 
-                        rt.AddRange(scanned);
+                        fileEntries.AddRange(scanned);
                     }
                 }
 
             }
 
-            return rt;
+            return fileEntries;
         }
         public List<FileEntry> Scan(string drive)
         {
-            List<FileEntry> rt = ScanEnumerable(drive).ToList();
-
-            return rt;
+            return ScanEnumerable(drive).ToList();
         }
     }
 }
