@@ -67,31 +67,31 @@ namespace AntiRansomware.Service
         /// </summary>
         public static bool RestockDirectory(string fullPath)
         {
-            var resultF = CreateFolder(Path.Combine(fullPath, HoneypotPathFirst));
+            var firstFolderCreated = CreateFolder(Path.Combine(fullPath, HoneypotPathFirst));
             CreateReadMe(fullPath, HoneypotPathFirst);
             // The second folder is only attempted when the first succeeded; the notes are written
             // either way and fail silently when their folder does not exist.
-            var resultL = resultF && CreateFolder(Path.Combine(fullPath, HoneypotPathLast));
+            var lastFolderCreated = firstFolderCreated && CreateFolder(Path.Combine(fullPath, HoneypotPathLast));
             CreateReadMe(fullPath, HoneypotPathLast);
 
-            if (!resultL)
+            if (!lastFolderCreated)
             {
                 return false;
             }
 
-            var resF = RestockHoney(fullPath, HoneypotPathFirst);
-            if (!resF)
+            var firstHoneyRestocked = RestockHoney(fullPath, HoneypotPathFirst);
+            if (!firstHoneyRestocked)
             {
                 AbstractApplication.Log.Info("Not all honey files were not created");
             }
 
-            var resL = RestockHoney(fullPath, HoneypotPathLast);
-            if (!resL)
+            var lastHoneyRestocked = RestockHoney(fullPath, HoneypotPathLast);
+            if (!lastHoneyRestocked)
             {
                 AbstractApplication.Log.Info("Not all honey files were not created");
             }
 
-            return resF && resL;
+            return firstHoneyRestocked && lastHoneyRestocked;
         }
 
 
@@ -101,29 +101,29 @@ namespace AntiRansomware.Service
         /// </summary>
         public static bool AddHoneyToDirectory(string fullPath)
         {
-            var resultF = CreateFolder(Path.Combine(fullPath, HoneypotPathFirst));
+            var firstFolderCreated = CreateFolder(Path.Combine(fullPath, HoneypotPathFirst));
             CreateReadMe(fullPath, HoneypotPathFirst);
-            var resultL = resultF && CreateFolder(Path.Combine(fullPath, HoneypotPathLast));
+            var lastFolderCreated = firstFolderCreated && CreateFolder(Path.Combine(fullPath, HoneypotPathLast));
             CreateReadMe(fullPath, HoneypotPathLast);
 
-            if (!resultL)
+            if (!lastFolderCreated)
             {
                 return false;
             }
 
-            var resultFile = CreateHoney(fullPath, HoneypotPathFirst);
-            if (!resultFile)
+            var firstHoneyCreated = CreateHoney(fullPath, HoneypotPathFirst);
+            if (!firstHoneyCreated)
             {
                 AbstractApplication.Log.Info("Not all honey files were not created");
             }
 
-            var resultFileLast = CreateHoney(fullPath, HoneypotPathLast);
-            if (!resultFileLast)
+            var lastHoneyCreated = CreateHoney(fullPath, HoneypotPathLast);
+            if (!lastHoneyCreated)
             {
                 AbstractApplication.Log.Info("Not all honey files were not created");
             }
 
-            return resultFile && resultFileLast;
+            return firstHoneyCreated && lastHoneyCreated;
         }
 
         /// <summary>
@@ -177,8 +177,7 @@ namespace AntiRansomware.Service
             var honeyFolderPath = Path.Combine(fullPath, affix);
             foreach (string extension in extensions)
             {
-                var res = CreateFile(Path.Combine(honeyFolderPath, HoneyFileName + extension));
-                if (res)
+                if (CreateFile(Path.Combine(honeyFolderPath, HoneyFileName + extension)))
                 {
                     errorCounter--;
                 }
@@ -247,8 +246,8 @@ namespace AntiRansomware.Service
                     }
                 }
 
-                string acc = Environment.UserDomainName + "\\" + Environment.UserName;
-                AddFileAuditRule(fileName, acc, FileSystemRights.FullControl, AuditFlags.Success);
+                string account = Environment.UserDomainName + "\\" + Environment.UserName;
+                AddFileAuditRule(fileName, account, FileSystemRights.FullControl, AuditFlags.Success);
             }
             catch (Exception ex)
             {
@@ -263,12 +262,12 @@ namespace AntiRansomware.Service
         /// Adds an audit entry to the file's existing security descriptor. Setting audit rules
         /// usually needs the security privilege, so this can throw for ordinary users.
         /// </summary>
-        public static void AddFileAuditRule(string fileName, string Account, FileSystemRights Rights, AuditFlags AuditRule)
+        public static void AddFileAuditRule(string fileName, string account, FileSystemRights rights, AuditFlags auditFlags)
         {
-            var fSecurity = new FileInfo(fileName);
-            FileSecurity fsec = fSecurity.GetAccessControl();
-            fsec.AddAuditRule(new FileSystemAuditRule(Account, Rights, AuditRule));
-            fSecurity.SetAccessControl(fsec);
+            var fileInfo = new FileInfo(fileName);
+            FileSecurity fileSecurity = fileInfo.GetAccessControl();
+            fileSecurity.AddAuditRule(new FileSystemAuditRule(account, rights, auditFlags));
+            fileInfo.SetAccessControl(fileSecurity);
         }
 
         private static bool CreateFolder(string path)

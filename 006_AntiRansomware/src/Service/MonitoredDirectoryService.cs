@@ -113,27 +113,27 @@ namespace AntiRansomware.Service
                 return;
             }
 
-            var dlg = new CommonOpenFileDialog
+            var dialog = new CommonOpenFileDialog
             {
                 IsFolderPicker = true,
                 EnsurePathExists = true,
                 DefaultDirectory = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile)
             };
 
-            var dialogResult = dlg.ShowDialog() == CommonFileDialogResult.Ok ? dlg.FileName : null;
+            var folderPath = dialog.ShowDialog() == CommonFileDialogResult.Ok ? dialog.FileName : null;
 
-            if (string.IsNullOrWhiteSpace(dialogResult))
+            if (string.IsNullOrWhiteSpace(folderPath))
             {
                 return;
             }
 
             // The folder is added to the working list before the decoys exist; on failure it stays
             // listed but is deactivated and saved that way, and the other folders are watched again.
-            MonitoredDirectorys.AddDirectory(dialogResult);
+            MonitoredDirectorys.AddDirectory(folderPath);
             // All watchers are removed before decoys are written, so creating bait files is not
             // reported as tampering; StartWatch re-adds them.
             PauseIntern();
-            if (HoneyProvider.AddHoneyToDirectory(dialogResult))
+            if (HoneyProvider.AddHoneyToDirectory(folderPath))
             {
                 MonitoringDirectorysProvider.SetMonitoredDirectorys(MonitoredDirectorys);
                 StartWatch();
@@ -142,8 +142,8 @@ namespace AntiRansomware.Service
             else
             {
                 _eventAggregator.BeginPublishOnUIThread(new ShowWarningDialogEvent(
-                    string.Format(Application.Current.Resources["AntiRansomware.MonitoredDirectoryService.Defender"].ToString(), Environment.NewLine + dialogResult + Environment.NewLine)));
-                DeactivateMonitoring(dialogResult);
+                    string.Format(Application.Current.Resources["AntiRansomware.MonitoredDirectoryService.Defender"].ToString(), Environment.NewLine + folderPath + Environment.NewLine)));
+                DeactivateMonitoring(folderPath);
                 StartWatch();
             }
         }
@@ -162,14 +162,14 @@ namespace AntiRansomware.Service
 
                 // Folders in the saved list but no longer in the working copy are the ones deleted
                 // during delete mode.
-                var deletedMonitorDirecroryNames = MonitoringDirectorysProvider.GetMonitoredDirectorys()
+                var deletedMonitoredDirectoryNames = MonitoringDirectorysProvider.GetMonitoredDirectorys()
                     .GetMonitoredDirectoryNames()
-                    .Where(pmdn => currentMonitoredDirectoryNames.All(cmdn => cmdn != pmdn));
+                    .Where(savedName => currentMonitoredDirectoryNames.All(currentName => currentName != savedName));
 
                 // Watchers come off before decoys are deleted, since removing them would otherwise
                 // look like an attack.
                 PauseIntern();
-                foreach (var name in deletedMonitorDirecroryNames)
+                foreach (var name in deletedMonitoredDirectoryNames)
                 {
                     HoneyProvider.RemoveHoneyFromDirectory(name);
                 }
@@ -233,18 +233,18 @@ namespace AntiRansomware.Service
             var directoryNamesToDeactivate = new List<string>();
 
             var monitoredDirectories = MonitoringDirectorysProvider.GetMonitoredDirectorys();
-            foreach (string monitoredDirectorieName in monitoredDirectories.GetMonitoredDirectoryNames())
+            foreach (string monitoredDirectoryName in monitoredDirectories.GetMonitoredDirectoryNames())
             {
-                if (!HoneyProvider.RestockDirectory(monitoredDirectorieName))
+                if (!HoneyProvider.RestockDirectory(monitoredDirectoryName))
                 {
                     // DeactivateMonitoring saves the working copy, so any unsaved edits in it are
                     // persisted here too.
-                    DeactivateMonitoring(monitoredDirectorieName);
-                    directoryNamesToDeactivate.Add(monitoredDirectorieName);
+                    DeactivateMonitoring(monitoredDirectoryName);
+                    directoryNamesToDeactivate.Add(monitoredDirectoryName);
                 }
                 else
                 {
-                    _fileSystemWatcherProxy.AddWatcher(HoneyProvider.GetHoneypodFirstPath(monitoredDirectorieName), HoneyProvider.GetHoneypodLastPath(monitoredDirectorieName));
+                    _fileSystemWatcherProxy.AddWatcher(HoneyProvider.GetHoneypodFirstPath(monitoredDirectoryName), HoneyProvider.GetHoneypodLastPath(monitoredDirectoryName));
                 }
             }
 
@@ -259,18 +259,12 @@ namespace AntiRansomware.Service
         {
             // Runs on a worker thread and is waited for, so a resume right after cannot have its
             // fresh watchers removed by a pause still under way.
-            Task.Run(() =>
-            {
-                PauseIntern();
-            }).Wait();
+            Task.Run(PauseIntern).Wait();
         }
 
         public void Handle(PauseUntilRestartEvent message)
         {
-            Task.Run(() =>
-            {
-                PauseIntern();
-            }).Wait();
+            Task.Run(PauseIntern).Wait();
         }
 
         /// <summary>
@@ -279,11 +273,11 @@ namespace AntiRansomware.Service
         private void PauseIntern()
         {
             var monitoredDirectories = MonitoringDirectorysProvider.GetMonitoredDirectorys();
-            foreach (string monitoredDirectorieName in monitoredDirectories.GetMonitoredDirectoryNames())
+            foreach (string monitoredDirectoryName in monitoredDirectories.GetMonitoredDirectoryNames())
             {
                 try
                 {
-                    _fileSystemWatcherProxy.RemoveWatcher(HoneyProvider.GetHoneypodFirstPath(monitoredDirectorieName), HoneyProvider.GetHoneypodLastPath(monitoredDirectorieName));
+                    _fileSystemWatcherProxy.RemoveWatcher(HoneyProvider.GetHoneypodFirstPath(monitoredDirectoryName), HoneyProvider.GetHoneypodLastPath(monitoredDirectoryName));
                 }
                 catch (Exception ex)
                 {
