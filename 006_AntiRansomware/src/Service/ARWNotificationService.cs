@@ -27,7 +27,7 @@ namespace AntiRansomware.Service
         private bool _isInSafeMode;
         private bool _isMainViewActive;
         private bool _inPauseMode;
-        private MenuItem _contextItemBreake;
+        private MenuItem _contextItemBreak;
         private MenuItem _contextItemContinue;
         private MenuItem _contextItemQuit;
         private MenuItem _contextItemResume;
@@ -62,7 +62,7 @@ namespace AntiRansomware.Service
             _inPauseMode = false;
             _isMainViewActive = false;
 
-            // In safe mode the Break item is never created, so _contextItemBreake stays null and
+            // In safe mode the Break item is never created, so _contextItemBreak stays null and
             // the handlers leave it out.
             ShowNotificationIcon();
             _language.LanguageChanged += LanguageChanged;
@@ -78,63 +78,63 @@ namespace AntiRansomware.Service
             _contextItemQuit.Header = _language.GetTranslation("AntiRansomware.ARWNotificationService.Quit");
             _contextItemResume.Header = _language.GetTranslation("AntiRansomware.ARWNotificationService.Resume");
 
-            if (_contextItemBreake == null)
+            if (_contextItemBreak == null)
             {
                 return;
             }
 
-            _contextItemBreake.Header = _language.GetTranslation("AntiRansomware.ARWNotificationService.Break");
-            _contextItemBreake.Items.Clear();
+            _contextItemBreak.Header = _language.GetTranslation("AntiRansomware.ARWNotificationService.Break");
+            _contextItemBreak.Items.Clear();
             foreach (var displayPauseTime in _pauseTimerService.PauseTimes.DisplayNames())
             {
                 var innerItem = new MenuItem { Header = displayPauseTime };
                 innerItem.Click += OnBreakGenericClick;
-                _contextItemBreake.Items.Add(innerItem);
+                _contextItemBreak.Items.Add(innerItem);
             }
         }
 
         private void ShowNotificationIcon()
         {
             var taskbarIcon = new TaskbarIcon();
-            var cm = new ContextMenu();
+            var contextMenu = new ContextMenu();
 
             if (!_isInSafeMode)
             {
-                _contextItemBreake = new MenuItem();
-                _contextItemBreake.Header = _language.GetTranslation("AntiRansomware.ARWNotificationService.Break");
-                _contextItemBreake.Visibility = _inPauseMode ? Visibility.Collapsed : Visibility.Visible;
+                _contextItemBreak = new MenuItem();
+                _contextItemBreak.Header = _language.GetTranslation("AntiRansomware.ARWNotificationService.Break");
+                _contextItemBreak.Visibility = _inPauseMode ? Visibility.Collapsed : Visibility.Visible;
 
                 foreach (var displayPauseTime in _pauseTimerService.PauseTimes.DisplayNames())
                 {
                     var innerItem = new MenuItem { Header = displayPauseTime };
                     innerItem.Click += OnBreakGenericClick;
-                    _contextItemBreake.Items.Add(innerItem);
+                    _contextItemBreak.Items.Add(innerItem);
                 }
 
-                cm.Items.Add(_contextItemBreake);
+                contextMenu.Items.Add(_contextItemBreak);
             }
 
             _contextItemContinue = new MenuItem();
             _contextItemContinue.Header = _language.GetTranslation("AntiRansomware.ARWNotificationService.Continue");
             _contextItemContinue.Visibility = _inPauseMode ? Visibility.Visible : Visibility.Collapsed;
-            _contextItemContinue.Click += OnContiniueClick;
-            cm.Items.Add(_contextItemContinue);
+            _contextItemContinue.Click += OnContinueClick;
+            contextMenu.Items.Add(_contextItemContinue);
 
             _contextItemResume = new MenuItem();
             _contextItemResume.Header = _language.GetTranslation("AntiRansomware.ARWNotificationService.Resume");
             _contextItemResume.Click += OnResumeClick;
             _contextItemResume.Visibility = _isMainViewActive ? Visibility.Collapsed : Visibility.Visible;
-            cm.Items.Add(_contextItemResume);
+            contextMenu.Items.Add(_contextItemResume);
 
             _contextItemQuit = new MenuItem();
             _contextItemQuit.Header = _language.GetTranslation("AntiRansomware.ARWNotificationService.Quit");
-            _contextItemQuit.Click += OnQuiteClick;
-            cm.Items.Add(_contextItemQuit);
+            _contextItemQuit.Click += OnQuitClick;
+            contextMenu.Items.Add(_contextItemQuit);
 
             taskbarIcon.DoubleClickCommand = new RestoreApplicationWindowCommand(_eventAggregator);
             taskbarIcon.Icon = Properties.Resources.logo;
             taskbarIcon.ToolTipText = AbstractApplication.AppInformation.AppName;
-            taskbarIcon.ContextMenu = cm;
+            taskbarIcon.ContextMenu = contextMenu;
         }
 
         private void OnBreakGenericClick(object sender, RoutedEventArgs e)
@@ -152,12 +152,12 @@ namespace AntiRansomware.Service
             }
         }
 
-        private void OnContiniueClick(object sender, RoutedEventArgs e)
+        private void OnContinueClick(object sender, RoutedEventArgs e)
         {
             _eventAggregator.PublishOnUIThread(new StopPauseTimerEvent());
         }
 
-        private void OnQuiteClick(object sender, RoutedEventArgs e)
+        private void OnQuitClick(object sender, RoutedEventArgs e)
         {
             // The watcher is told to stop before the application shuts down.
             _eventAggregator.PublishOnUIThread(new StopAntiRansomwareWatcherEvent());
@@ -171,9 +171,9 @@ namespace AntiRansomware.Service
 
         private void ToggleVisibility()
         {
-            if (_contextItemBreake != null)
+            if (_contextItemBreak != null)
             {
-                _contextItemBreake.Visibility = _inPauseMode ? Visibility.Collapsed : Visibility.Visible;
+                _contextItemBreak.Visibility = _inPauseMode ? Visibility.Collapsed : Visibility.Visible;
             }
             _contextItemContinue.Visibility = _inPauseMode ? Visibility.Visible : Visibility.Collapsed;
         }

@@ -26,7 +26,7 @@ namespace AntiRansomware.Service
         private readonly SessionEndingEventHandler _sessionEndingEventHandler;
         private readonly SessionSwitchEventHandler _sessionSwitchEventHandler;
         private readonly SessionEndedEventHandler _sessionEndedEventHandler;
-        private readonly EventHandler _eventHandler;
+        private readonly EventHandler _eventsThreadShutdownEventHandler;
 
 
         private bool _serviceNotRunningDialogShown;
@@ -44,12 +44,12 @@ namespace AntiRansomware.Service
             _sessionEndingEventHandler = SystemEventsOnSessionEnding;
             _sessionSwitchEventHandler = SystemEventsOnSessionSwitch;
             _sessionEndedEventHandler = SystemEventsOnSessionEnded;
-            _eventHandler = SystemEvents_EventsThreadShutdown;
+            _eventsThreadShutdownEventHandler = SystemEvents_EventsThreadShutdown;
 
             SystemEvents.SessionEnding += _sessionEndingEventHandler;
             SystemEvents.SessionSwitch += _sessionSwitchEventHandler;
             SystemEvents.SessionEnded += _sessionEndedEventHandler;
-            SystemEvents.EventsThreadShutdown += _eventHandler;
+            SystemEvents.EventsThreadShutdown += _eventsThreadShutdownEventHandler;
         }
 
         private void SystemEvents_EventsThreadShutdown(object sender, EventArgs e)
@@ -87,7 +87,7 @@ namespace AntiRansomware.Service
             SystemEvents.SessionEnding -= _sessionEndingEventHandler;
             SystemEvents.SessionSwitch -= _sessionSwitchEventHandler;
             SystemEvents.SessionEnded -= _sessionEndedEventHandler;
-            SystemEvents.EventsThreadShutdown -= _eventHandler;
+            SystemEvents.EventsThreadShutdown -= _eventsThreadShutdownEventHandler;
         }
 
         private void StartARWWatcherService()
@@ -97,7 +97,7 @@ namespace AntiRansomware.Service
             _stopCode = Guid.NewGuid().ToString();
             _shouldBeRunning = true;
             ArwWatcherServiceController.InstallService();
-            Task.Run(new Action(EnsureServiceIsStillRunning));
+            Task.Run(EnsureServiceIsStillRunning);
         }
 
         public void StopARWWatcherService()

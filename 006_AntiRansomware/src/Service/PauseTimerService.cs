@@ -17,7 +17,7 @@ namespace AntiRansomware.Service
         private const int SECONDS_IN_A_MINUTE = 60;
 
         private readonly IEventAggregator _eventAggregator;
-        private bool _pauseAktiv;
+        private bool _pauseActive;
         private int _pauseRun;
 
         public PauseTimes PauseTimes { get; set; }
@@ -47,7 +47,7 @@ namespace AntiRansomware.Service
 
         public void Handle(PauseWatchEvent message)
         {
-            _pauseAktiv = true;
+            _pauseActive = true;
             // Each pause starts a new task; an earlier one still counting down sees the newer run
             // number and ends without a word.
             var run = Interlocked.Increment(ref _pauseRun);
@@ -56,7 +56,7 @@ namespace AntiRansomware.Service
 
         public void Handle(StopPauseTimerEvent message)
         {
-            _pauseAktiv = false;
+            _pauseActive = false;
             _eventAggregator.PublishOnUIThread(new ContinueWatchEvent());
         }
 
@@ -70,15 +70,15 @@ namespace AntiRansomware.Service
             {
                 // Ticks once per second; 10 minutes publish 600 time-left events, from 10:00 down
                 // to 0:01.
-                for (int t = pauseTime.MinuteValue * SECONDS_IN_A_MINUTE; t > 0 && _pauseAktiv && run == _pauseRun; t--)
+                for (int secondsLeft = pauseTime.MinuteValue * SECONDS_IN_A_MINUTE; secondsLeft > 0 && _pauseActive && run == _pauseRun; secondsLeft--)
                 {
-                    _eventAggregator.PublishOnUIThread(new PauseWatchTimeLeftEvent(TimeSpan.FromSeconds(t)));
+                    _eventAggregator.PublishOnUIThread(new PauseWatchTimeLeftEvent(TimeSpan.FromSeconds(secondsLeft)));
                     Thread.Sleep(TimeSpan.FromSeconds(1));
                 }
 
                 // Skipped when StopPauseTimerEvent already published ContinueWatchEvent, so it is
                 // not sent twice.
-                if (_pauseAktiv && run == _pauseRun)
+                if (_pauseActive && run == _pauseRun)
                 {
                     _eventAggregator.PublishOnUIThread(new ContinueWatchEvent());
                 }
