@@ -40,12 +40,12 @@ namespace AntiRansomware.Service
                 {
                     pipe.Connect();
 
-                    using (var sr = new System.IO.StreamReader(pipe))
+                    using (var reader = new System.IO.StreamReader(pipe))
                     {
-                        string temp;
-                        while ((temp = sr.ReadLine()) != null)
+                        string line;
+                        while ((line = reader.ReadLine()) != null)
                         {
-                            if (temp == "uninstallNow")
+                            if (line == "uninstallNow")
                             {
                                 // Published on this background thread, not the UI thread.
                                 _eventAggregator.PublishOnCurrentThread(new UninstallAntiRansomwareWatcherEvent());

@@ -14,7 +14,7 @@ namespace AntiRansomware.Service
     {
         
         private readonly IEventAggregator _eventAggregator;
-        private bool _restartBecauseAlarmAktive;
+        private bool _restartBecauseAlarmActive;
         private int _restartRun;
 
         public RestartTimerService(IEventAggregator eventAggregator)
@@ -37,9 +37,9 @@ namespace AntiRansomware.Service
         {
             // With SecondsTillRestart at zero or below the loop is skipped and safe mode follows
             // at once.
-            for (int t = App.Settings.SecondsTillRestart; t > 0 && _restartBecauseAlarmAktive && run == _restartRun; t--)
+            for (int secondsLeft = App.Settings.SecondsTillRestart; secondsLeft > 0 && _restartBecauseAlarmActive && run == _restartRun; secondsLeft--)
             {
-                _eventAggregator.PublishOnUIThread(new RestartTimeLeftEvent(TimeSpan.FromSeconds(t)));
+                _eventAggregator.PublishOnUIThread(new RestartTimeLeftEvent(TimeSpan.FromSeconds(secondsLeft)));
                 Thread.Sleep(TimeSpan.FromSeconds(1));
             }
 
@@ -49,7 +49,7 @@ namespace AntiRansomware.Service
                 return;
             }
 
-            if (_restartBecauseAlarmAktive)
+            if (_restartBecauseAlarmActive)
             {
                 _eventAggregator.PublishOnUIThread(new SwitchToWindowsRuntimeSafeModeEvent());
             }
@@ -61,14 +61,14 @@ namespace AntiRansomware.Service
 
         public void Handle(ShowAlarmEvent message)
         {
-            _restartBecauseAlarmAktive = true;
+            _restartBecauseAlarmActive = true;
             var run = Interlocked.Increment(ref _restartRun);
             Task.Run(() => { RestartRunner(run); });
         }
 
         public void Handle(AbortAlarmEvent message)
         {
-            _restartBecauseAlarmAktive = false;
+            _restartBecauseAlarmActive = false;
         }
     }
 }
