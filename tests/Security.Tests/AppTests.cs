@@ -43,7 +43,7 @@ namespace Security.Tests
             var vendor = new ProcessData { ProcessName = "vendor", ExecutableFullPath = @"C:\Vendor\vendor.exe" };
             new WhiteListRepository().SaveObbebexWhitelist(new WhiteList { Version = new Version(1, 0, 0, 0), ProcessData = { vendor } });
             new WhiteListRepository().SaveUserWhitelist(new WhiteList());
-            new WhiteListRepository().SaveDeletedObbebexWhitelistfileName(new WhiteList());
+            new WhiteListRepository().SaveDeletedObbebexWhitelist(new WhiteList());
             var service = new WhiteListService(_eventAggregator, new WhiteListProvider(new WhiteListRepository()));
             service.Initialise();
             string[] Paths() => service.GetAllWhitelistProcesses().Select(p => p.ExecutableFullPath).OrderBy(p => p).ToArray();

@@ -27,20 +27,20 @@ namespace AntiRansomware.Provider
 
         private static MonitoredDirectorys LoadMonitoredDirectorys()
         {
-            MonitoredDirectorys rt = new MonitoredDirectorys();
+            MonitoredDirectorys monitoredDirectorys = new MonitoredDirectorys();
 
             foreach (var persistingFolder in App.Settings.Directorys)
             {
                 // With LimitFolder set, system folders are forced active whatever was stored; &&
                 // binds tighter than ||.
-                bool activ = ((ARFeatures)AbstractApplication.AppInformation.Features).LimitFolder && persistingFolder.IsSystem || persistingFolder.Active;
-                rt.AddDirectory(persistingFolder.FullPath, activ, persistingFolder.IsSystem, persistingFolder.Icon);
+                bool active = ((ARFeatures)AbstractApplication.AppInformation.Features).LimitFolder && persistingFolder.IsSystem || persistingFolder.Active;
+                monitoredDirectorys.AddDirectory(persistingFolder.FullPath, active, persistingFolder.IsSystem, persistingFolder.Icon);
             }
             // Runs after the stored folders so those keep their saved flags; whether duplicates
             // are skipped is up to AddDirectory.
-            AddSystemDirectorysIfMissing(rt);
+            AddSystemDirectorysIfMissing(monitoredDirectorys);
 
-            return rt;
+            return monitoredDirectorys;
         }
 
         private static void AddSystemDirectorysIfMissing(MonitoredDirectorys monitoredDirectorys)

@@ -35,7 +35,7 @@ namespace AntiRansomware.Provider
         {
 
             _cancelRefresh = _cancellationSource.Token;
-            Task.Run(() => RefreshTimer());
+            Task.Run(RefreshTimer);
             
         }
 
@@ -83,8 +83,7 @@ namespace AntiRansomware.Provider
             {
                 _whiteListProvider.SaveObbebexWhiteList(newWhitelist);
                 // A downloaded list without a Version makes this comparison false.
-                ObbebexWhitelistRefreshedEvent refeshedMessage = new ObbebexWhitelistRefreshedEvent(newWhitelist.Version, newWhitelist.Version > storedVersion);
-                _eventAggregator.PublishOnUIThread(refeshedMessage);
+                _eventAggregator.PublishOnUIThread(new ObbebexWhitelistRefreshedEvent(newWhitelist.Version, newWhitelist.Version > storedVersion));
                 _eventAggregator.PublishOnUIThread(new WhiteListChangedEvent());
             }
         }

@@ -29,7 +29,7 @@ namespace AntiRansomware.Provider
     {
       _cancelRefresh = _cancellationSource.Token;
 
-      Task.Run(new Action(RefreshTimer));
+      Task.Run(RefreshTimer);
     }
 
     public void Dispose()

@@ -25,17 +25,17 @@ namespace AntiRansomware.Provider
 
         public List<ProcessData> GetAll()
         {
-            WhiteList userwhitelist = _whiteListRepository.GetUserWhitelist();
-            WhiteList awhitelist = _whiteListRepository.GetObbebexWhitelist();
+            WhiteList userWhitelist = _whiteListRepository.GetUserWhitelist();
+            WhiteList obbebexWhitelist = _whiteListRepository.GetObbebexWhitelist();
             WhiteList deletedObbebexWhitelist = _whiteListRepository.GetDeletedObbebexWhitelist();
 
             // Vendor entries whose path appears in the exclusion file are left out; user entries
             // are never filtered by it.
-            userwhitelist.ProcessData.AddRange(awhitelist.ProcessData.Where(awf => !deletedObbebexWhitelist.ProcessData.Any(d => d.ExecutableFullPath == awf.ExecutableFullPath)));
+            userWhitelist.ProcessData.AddRange(obbebexWhitelist.ProcessData.Where(entry => !deletedObbebexWhitelist.ProcessData.Any(deleted => deleted.ExecutableFullPath == entry.ExecutableFullPath)));
 
             // Entries missing a name or path are dropped here, though they stay in the stored
             // files.
-            return userwhitelist.ProcessData.Where(we => we.ProcessIdentified).ToList();
+            return userWhitelist.ProcessData.Where(entry => entry.ProcessIdentified).ToList();
 
 
         }
@@ -63,13 +63,13 @@ namespace AntiRansomware.Provider
         {
             WhiteList deletedObbebexWhitelist = _whiteListRepository.GetDeletedObbebexWhitelist();
 
-            var itemToRemove = deletedObbebexWhitelist.ProcessData.FirstOrDefault(dawf => dawf.ExecutableFullPath == whitelistProcess.ExecutableFullPath);
+            var itemToRemove = deletedObbebexWhitelist.ProcessData.FirstOrDefault(entry => entry.ExecutableFullPath == whitelistProcess.ExecutableFullPath);
 
             //Außnahmefall :Ausgenommene Elemente werden aus der Whitelist entfernt anstatt dem Benutzerwhitelist hinzugefügt wird.
             if (itemToRemove != null)
             {
                 deletedObbebexWhitelist.ProcessData.Remove(itemToRemove);
-                _whiteListRepository.SaveDeletedObbebexWhitelistfileName(deletedObbebexWhitelist);
+                _whiteListRepository.SaveDeletedObbebexWhitelist(deletedObbebexWhitelist);
             }
             else
             {
@@ -85,20 +85,20 @@ namespace AntiRansomware.Provider
         {
             // Vendor entries are never removed from the vendor file; they are hidden by adding
             // them to the exclusion file.
-            var itemToDelete = _whiteListRepository.GetObbebexWhitelist().ProcessData.FirstOrDefault(dawf => dawf.ExecutableFullPath == whitelistProcess.ExecutableFullPath);
+            var itemToDelete = _whiteListRepository.GetObbebexWhitelist().ProcessData.FirstOrDefault(entry => entry.ExecutableFullPath == whitelistProcess.ExecutableFullPath);
 
             //Standardfall, Element soll aus der Herstellerwhitelist entfernt werden (gelsittet nicht aubs der Benutzerliste)
             if (itemToDelete != null)
             {
                 WhiteList deletedObbebexWhitelist = _whiteListRepository.GetDeletedObbebexWhitelist();
                 deletedObbebexWhitelist.ProcessData.Add(itemToDelete);
-                _whiteListRepository.SaveDeletedObbebexWhitelistfileName(deletedObbebexWhitelist);
+                _whiteListRepository.SaveDeletedObbebexWhitelist(deletedObbebexWhitelist);
             }
             else
             {
                 //Außnahmefall; Elemente von der Benutzerwhitelist löschen
                 WhiteList userWhitelist = _whiteListRepository.GetUserWhitelist();
-                var userItem = userWhitelist.ProcessData.FirstOrDefault(dawf => dawf.ExecutableFullPath == whitelistProcess.ExecutableFullPath);
+                var userItem = userWhitelist.ProcessData.FirstOrDefault(entry => entry.ExecutableFullPath == whitelistProcess.ExecutableFullPath);
                 // Remove with null is a no-op, so deleting an unknown path still rewrites the user
                 // file unchanged.
                 userWhitelist.ProcessData.Remove(userItem);
@@ -121,7 +121,7 @@ namespace AntiRansomware.Provider
         {
             var list = _whiteListRepository.GetDeletedObbebexWhitelist();
             list.ProcessData.Clear();
-            _whiteListRepository.SaveDeletedObbebexWhitelistfileName(list);
+            _whiteListRepository.SaveDeletedObbebexWhitelist(list);
         }
     }
 }

@@ -11,8 +11,8 @@ namespace AntiRansomware.Repository
         WhiteList GetObbebexWhitelist();
         WhiteList GetDeletedObbebexWhitelist();
         WhiteList GetUserWhitelist();
-        void SaveObbebexWhitelist(WhiteList obbebexwhitelist);
-        void SaveDeletedObbebexWhitelistfileName(WhiteList deletedObbebexWhitelistfileName);
+        void SaveObbebexWhitelist(WhiteList obbebexWhitelist);
+        void SaveDeletedObbebexWhitelist(WhiteList deletedObbebexWhitelist);
         void SaveUserWhitelist(WhiteList userWhitelist);
     }
 }

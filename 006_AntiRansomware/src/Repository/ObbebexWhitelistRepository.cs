@@ -26,8 +26,7 @@ namespace AntiRansomware.Repository
                 }
                 using (var reader = new StringReader(json))
                 {
-                    var whitelist = (WhiteList)new JsonSerializer().Deserialize(reader, typeof(WhiteList));
-                    return whitelist;
+                    return (WhiteList)new JsonSerializer().Deserialize(reader, typeof(WhiteList));
                 }
             }
             catch (Exception e)

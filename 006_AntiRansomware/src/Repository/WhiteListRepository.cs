@@ -52,10 +52,10 @@ namespace AntiRansomware.Repository
 
         }
 
-        public void SaveObbebexWhitelist(WhiteList obbebexwhitelist)
+        public void SaveObbebexWhitelist(WhiteList obbebexWhitelist)
         {
 
-            SaveWhitelistProcessesToFile(obbebexwhitelist, Path.Combine(WhitelistDirectory(), ObbebexWhitelistfileName));
+            SaveWhitelistProcessesToFile(obbebexWhitelist, Path.Combine(WhitelistDirectory(), ObbebexWhitelistfileName));
         }
 
         public void SaveUserWhitelist(WhiteList userWhitelist)
@@ -64,9 +64,9 @@ namespace AntiRansomware.Repository
         }
 
 
-        public void SaveDeletedObbebexWhitelistfileName(WhiteList deletedObbebexWhitelistfileName)
+        public void SaveDeletedObbebexWhitelist(WhiteList deletedObbebexWhitelist)
         {
-            SaveWhitelistProcessesToFile(deletedObbebexWhitelistfileName, Path.Combine(WhitelistDirectory(), DeletedObbebexWhitelistfileName));
+            SaveWhitelistProcessesToFile(deletedObbebexWhitelist, Path.Combine(WhitelistDirectory(), DeletedObbebexWhitelistfileName));
 
         }
         /// <summary>
@@ -87,8 +87,7 @@ namespace AntiRansomware.Repository
 
                     // A file holding only "null" deserializes to null, which callers here do not
                     // check for.
-                    var whitelist = (WhiteList)new JsonSerializer().Deserialize(file, typeof(WhiteList));
-                    return whitelist;
+                    return (WhiteList)new JsonSerializer().Deserialize(file, typeof(WhiteList));
 
                 }
             }
