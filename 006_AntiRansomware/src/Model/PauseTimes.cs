@@ -19,7 +19,7 @@ namespace AntiRansomware.Model
             {
                 // Shortest positive pause; throws if there is no positive entry, as Min on an
                 // empty sequence fails.
-                return _pauseTimeList.First(pauTim => pauTim.MinuteValue == _pauseTimeList.Where(pt => pt.MinuteValue > 0).Min(pt => pt.MinuteValue));
+                return _pauseTimeList.First(pauseTime => pauseTime.MinuteValue == _pauseTimeList.Where(pt => pt.MinuteValue > 0).Min(pt => pt.MinuteValue));
             }
         }
 

@@ -15,13 +15,11 @@ namespace AntiRansomware.Model
             try
             {
                 var fileInfo = new FileInfo(processFullName);
-                ProcessData processData = new ProcessData
+                return new ProcessData
                 {
                     ProcessName = fileInfo.Name.Substring(0, fileInfo.Name.Length - fileInfo.Extension.Length),
                     ExecutableFullPath = processFullName
                 };
-
-                return processData;
             }
             catch (System.Exception e)
             {

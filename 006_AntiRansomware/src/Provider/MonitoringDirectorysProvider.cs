@@ -33,8 +33,8 @@ namespace AntiRansomware.Provider
             {
                 // With LimitFolder set, system folders are forced active whatever was stored; &&
                 // binds tighter than ||.
-                bool active = ((ARFeatures)AbstractApplication.AppInformation.Features).LimitFolder && persistingFolder.IsSystem || persistingFolder.Active;
-                monitoredDirectorys.AddDirectory(persistingFolder.FullPath, active, persistingFolder.IsSystem, persistingFolder.Icon);
+                bool activ = ((ARFeatures)AbstractApplication.AppInformation.Features).LimitFolder && persistingFolder.IsSystem || persistingFolder.Active;
+                monitoredDirectorys.AddDirectory(persistingFolder.FullPath, activ, persistingFolder.IsSystem, persistingFolder.Icon);
             }
             // Runs after the stored folders so those keep their saved flags; whether duplicates
             // are skipped is up to AddDirectory.
