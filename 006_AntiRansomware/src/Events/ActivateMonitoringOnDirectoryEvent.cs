@@ -5,9 +5,9 @@ namespace AntiRansomware.Events
     /// </summary>
     public class ActivateMonitoringOnDirectoryEvent
     {
-        public ActivateMonitoringOnDirectoryEvent(string fullName)
+        public ActivateMonitoringOnDirectoryEvent(string fullPath)
         {
-            FullPath = fullName;
+            FullPath = fullPath;
         }
 
         public string FullPath { get; }

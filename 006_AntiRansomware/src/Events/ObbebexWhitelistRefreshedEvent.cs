@@ -7,10 +7,10 @@ namespace AntiRansomware.Events
     /// </summary>
     public class ObbebexWhitelistRefreshedEvent
     {
-        public ObbebexWhitelistRefreshedEvent(Version version, bool wasrefreshed)
+        public ObbebexWhitelistRefreshedEvent(Version version, bool wasRefreshed)
         {
             Version = version;
-            WasRefreshed = wasrefreshed;
+            WasRefreshed = wasRefreshed;
         }
 
         public Version Version { get; }

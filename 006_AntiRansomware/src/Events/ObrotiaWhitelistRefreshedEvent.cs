@@ -8,10 +8,10 @@ namespace AntiRansomware.Events
   public class ObrotiaWhitelistRefreshedEvent
   {
     public ObrotiaWhitelistRefreshedEvent(Version version,
-                                            bool wasrefreshed)
+                                            bool wasRefreshed)
     {
       Version = version;
-      WasRefreshed = wasrefreshed;
+      WasRefreshed = wasRefreshed;
     }
 
     public Version Version { get; }

@@ -17,7 +17,7 @@ namespace AntiRansomware.ViewModels
         private string _processName;
         private string _labelTimeRemaining;
         private bool _knownProcessName;
-        private ProcessData SuspiciousProcessData = null;
+        private ProcessData _suspiciousProcessData = null;
 
         public AlarmViewModel(IEventAggregator eventAggregator)
         {
@@ -91,7 +91,7 @@ namespace AntiRansomware.ViewModels
             {
                 try
                 {
-                    this.SuspiciousProcessData = message.SuspiciousProcessData;
+                    this._suspiciousProcessData = message.SuspiciousProcessData;
                     this.ProcessName = message.SuspiciousProcessData.ProcessName;
                     this.KnownProcessName = true;
                 }
@@ -105,7 +105,7 @@ namespace AntiRansomware.ViewModels
                 this.KnownProcessName = false;
                 // Cleared so that ContiniueMonitoring never aborts an alarm using data from an
                 // earlier one.
-                this.SuspiciousProcessData = null;
+                this._suspiciousProcessData = null;
             }
         }
 
@@ -117,7 +117,7 @@ namespace AntiRansomware.ViewModels
         }
         #endregion
 
-        #region ButttonMethods
+        #region ButtonMethods
         public void RestartNow()
         {
             this._eventAggregator.PublishOnUIThread(new SwitchToWindowsRuntimeSafeModeEvent());
@@ -125,7 +125,7 @@ namespace AntiRansomware.ViewModels
 
         public void ContiniueMonitoring()
         {
-            this._eventAggregator.PublishOnUIThread(new AbortAlarmEvent(SuspiciousProcessData));
+            this._eventAggregator.PublishOnUIThread(new AbortAlarmEvent(_suspiciousProcessData));
         }
         #endregion
     }

@@ -15,7 +15,7 @@ namespace AntiRansomware.ViewModels
     public class FolderListViewModel : BaseViewModel, IDisposable, IHandle<MonitoredDirectorysChangedEvent>, IHandle<PauseWatchEvent>, IHandle<PauseUntilRestartEvent>, IHandle<MaxNumberOfMonitoredDirectorysEvent>, IHandle<ContinueWatchEvent>
     {
         #region Fields and Properties
-        private List<FolderViewModel> _monitoredDirecorys;
+        private List<FolderViewModel> _monitoredDirectorys;
 
         private readonly IEventAggregator _eventAggregator;
 
@@ -66,11 +66,11 @@ namespace AntiRansomware.ViewModels
         {
             get
             {
-                return this._monitoredDirecorys;
+                return this._monitoredDirectorys;
             }
             set
             {
-                this._monitoredDirecorys = value;
+                this._monitoredDirectorys = value;
                 this.InvokePropertyChanged(nameof(MonitoredDirectorys));
             }
         }
@@ -96,7 +96,7 @@ namespace AntiRansomware.ViewModels
         /// </summary>
         public void Handle(MonitoredDirectorysChangedEvent message)
         {
-            var tempMonitoredDirecorys = new List<FolderViewModel>();
+            var folderViewModels = new List<FolderViewModel>();
 
             // Refreshed from the service, so it overrides the value from any earlier
             // MaxNumberOfMonitoredDirectorysEvent.
@@ -104,17 +104,17 @@ namespace AntiRansomware.ViewModels
 
             _monitoredDirectoryService.DisplayFolders.OrderByDescending(df => df.WatchActive).ThenBy(df => df.Name).ToList().ForEach(f =>
             {
-                tempMonitoredDirecorys.Add(new FolderViewModel(_eventAggregator, f, _watcherPaused, _maxNumberOfMonitoredDirectorysReached, _deleteModeActive));
+                folderViewModels.Add(new FolderViewModel(_eventAggregator, f, _watcherPaused, _maxNumberOfMonitoredDirectorysReached, _deleteModeActive));
             });
 
             // Every row is initialised before the list is published, so the view never binds to
             // uninitialised rows.
-            tempMonitoredDirecorys.ForEach(f =>
+            folderViewModels.ForEach(f =>
             {
                 f.Initialize();
             });
 
-            MonitoredDirectorys = tempMonitoredDirecorys;
+            MonitoredDirectorys = folderViewModels;
         }
 
         public void Handle(PauseWatchEvent message)

@@ -46,7 +46,7 @@ namespace AntiRansomware.ViewModels
         private ExplanationViewModel _explanationViewModel;
         private readonly IEventAggregator _eventAggregator;
         private bool _isInSafeMode;
-        private bool _tuturialActive;
+        private bool _tutorialActive;
         private AlarmViewModel _alarmViewModel;
         private readonly RestartTimerService _restartTimerService;
         private readonly WhySafeModeViewModel _whySafeModeViewModel;
@@ -57,7 +57,7 @@ namespace AntiRansomware.ViewModels
         private readonly ChangedFilesViewModel _changedFilesViewModel;
         private readonly WhitelistProcessListViewModel _whitelistProcessListViewModel;
         private readonly WhiteListService _whiteListService;
-        private readonly ProgramSettingsViewModel _aRGeneralSettingsViewModel;
+        private readonly ProgramSettingsViewModel _programSettingsViewModel;
         private readonly MessagingSettingsViewModel _messagingSettingsViewModel;
         private readonly SettingsViewModel _settingsViewModel;
         private readonly SettingsSwitchViewModel _settingsSwitchViewModel;
@@ -105,7 +105,7 @@ namespace AntiRansomware.ViewModels
                              ChangedFilesViewModel changedFilesViewModel,
                              WhitelistProcessListViewModel whitelistProcessListViewModel,
                              WhiteListService whiteListService,
-                             ProgramSettingsViewModel aRGeneralSettingsViewModel,
+                             ProgramSettingsViewModel programSettingsViewModel,
                              MessagingSettingsViewModel messagingSettingsViewModel,
                              SettingsViewModel settingsViewModel,
                              SettingsSwitchViewModel settingsSwitchViewModel,
@@ -140,7 +140,7 @@ namespace AntiRansomware.ViewModels
             _changedFilesViewModel = changedFilesViewModel;
             _whitelistProcessListViewModel = whitelistProcessListViewModel;
             _whiteListService = whiteListService;
-            _aRGeneralSettingsViewModel = aRGeneralSettingsViewModel;
+            _programSettingsViewModel = programSettingsViewModel;
             _messagingSettingsViewModel = messagingSettingsViewModel;
             _settingsViewModel = settingsViewModel;
             _settingsSwitchViewModel = settingsSwitchViewModel;
@@ -317,7 +317,7 @@ namespace AntiRansomware.ViewModels
         {
             get
             {
-                return !IsInSafeMode && _tuturialActive;
+                return !IsInSafeMode && _tutorialActive;
             }
         }
 
@@ -387,7 +387,7 @@ namespace AntiRansomware.ViewModels
         {
             // Read before the child view models start, so ShowTuturial is right from the first
             // binding.
-            _tuturialActive = !App.Settings.ExplantionSeen;
+            _tutorialActive = !App.Settings.ExplantionSeen;
             
             _folderListViewModel.Initialise();
             _monitoredDirectoryService.Initialise(IsInSafeMode);
@@ -398,7 +398,7 @@ namespace AntiRansomware.ViewModels
             _scanningViewModel.Initialise();
             _normalModeViewModel.Initialise();
             _explanationViewModel.Initialise(true);
-            _aRGeneralSettingsViewModel.Initialise();
+            _programSettingsViewModel.Initialise();
             _messagingSettingsViewModel.Initialise();
             _settingsSwitchViewModel.Initialise();
             _settingsViewModel.Initialise();
@@ -458,7 +458,7 @@ namespace AntiRansomware.ViewModels
         /// </summary>
         public void Handle(StopTuturialEvent message)
         {
-            _tuturialActive = false;
+            _tutorialActive = false;
             NotifyOfPropertyChange("ShowTuturial");
         }
 
@@ -598,15 +598,15 @@ namespace AntiRansomware.ViewModels
                 {
                     // A new server instance each time lets the next client connect after the last
                     // one has disconnected.
-                    using (var recvPipe = new NamedPipeServerStream("ARPipe", PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous))
+                    using (var pipe = new NamedPipeServerStream("ARPipe", PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous))
                     {
                         // Blocks this worker thread until a client connects or Dispose cancels;
                         // LongRunning is not set, so it holds a thread-pool thread for the whole run.
-                        recvPipe.WaitForConnectionAsync(_pipeServerCancellation.Token).Wait();
+                        pipe.WaitForConnectionAsync(_pipeServerCancellation.Token).Wait();
 
-                        using (StreamReader sr = new StreamReader(recvPipe))
+                        using (StreamReader reader = new StreamReader(pipe))
                         {
-                            var message = sr.ReadLine();
+                            var message = reader.ReadLine();
                             if (message == "BringToFront")
                             {
                                 BringMainWindowToFront();

@@ -22,17 +22,13 @@ namespace AntiRansomware.ViewModels
         private bool _generalSettingsActive;
         private bool _supportSettingsActive;
 
-        /// <summary>
-        /// The parameter named aRGeneralSettingsViewModel is the program settings page, not the
-        /// general one.
-        /// </summary>
         public SettingsViewModel(IEventAggregator eventAggregator,
-            ProgramSettingsViewModel aRGeneralSettingsViewModel,
+            ProgramSettingsViewModel programSettingsViewModel,
             MessagingSettingsViewModel messagingSettingsViewModel, SupportSettingsViewModel supportSettingsViewModel,
             GeneralSettingsViewModel generalSettingsViewModel, SettingsSwitchViewModel settingsSwitchViewModel)
         {
             _eventAggregator = eventAggregator;
-            _programSettingsViewModel = aRGeneralSettingsViewModel;
+            _programSettingsViewModel = programSettingsViewModel;
             _messagingSettingsViewModel = messagingSettingsViewModel;
             _supportSettingsViewModel = supportSettingsViewModel;
             _generalSettingsViewModel = generalSettingsViewModel;
