@@ -31,16 +31,16 @@ namespace AntiRansomware.ViewModels
         {
             this._eventAggregator.Subscribe(this);
 
-            string S = App.Settings.SuspiciousProcess;
+            string suspiciousProcess = App.Settings.SuspiciousProcess;
             // Blank and whitespace-only values count as no known process, so the factory is never
             // called with them.
-            if (string.IsNullOrWhiteSpace(S))
+            if (string.IsNullOrWhiteSpace(suspiciousProcess))
             {
                 this.KnownProcessName = false;
                 return;
             }
 
-            _processData = ProcessDataFactory.Create(S);
+            _processData = ProcessDataFactory.Create(suspiciousProcess);
             this.ProcessName = _processData.ProcessName;
             this.KnownProcessName = true;
         }

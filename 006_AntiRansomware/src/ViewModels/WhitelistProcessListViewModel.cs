@@ -63,7 +63,7 @@ namespace AntiRansomware.ViewModels
         {
             // Builds a new list, because replacing the whole List and raising PropertyChanged is
             // what makes the binding refresh. A plain List does not notify on Add.
-            this.ListViewWhiteListProcess = _whiteListService.GetAllWhitelistProcesses().Select(wp => new WhiteListProcessListItem(wp, this._eventAggregator)).ToList();
+            this.ListViewWhiteListProcess = _whiteListService.GetAllWhitelistProcesses().Select(process => new WhiteListProcessListItem(process, this._eventAggregator)).ToList();
             this.ObbebexWhitelistVersion = this._whiteListService.GetObbebexWhitelistVersion().ToString();
         }
         #endregion
@@ -90,13 +90,13 @@ namespace AntiRansomware.ViewModels
         /// </summary>
         public void AddException()
         {
-            using (var OFD = new OpenFileDialog())
+            using (var openFileDialog = new OpenFileDialog())
             {
                 // Only files ending in .exe are offered.
-                OFD.Filter = "Executables (*.exe)|*.exe";
-                if (OFD.ShowDialog() == DialogResult.OK)
+                openFileDialog.Filter = "Executables (*.exe)|*.exe";
+                if (openFileDialog.ShowDialog() == DialogResult.OK)
                 {
-                    this._eventAggregator.PublishOnUIThread(new AddToWhitelistEvent(OFD.FileName));
+                    this._eventAggregator.PublishOnUIThread(new AddToWhitelistEvent(openFileDialog.FileName));
                 }
             }
         }
