@@ -20,9 +20,9 @@ namespace AntiRansomware.ABCoreViewsNoMVVM
         /// <summary>
         /// The version is put into the refreshed or up-to-date text, so version must not be null.
         /// </summary>
-        public void InitialValues(Version version, bool wasRefreshed, Action<object, RoutedEventArgs> raisec)
+        public void InitialValues(Version version, bool wasRefreshed, Action<object, RoutedEventArgs> closeAction)
         {
-            _closeAction = raisec;
+            _closeAction = closeAction;
             LabelApplicationname.Content = AbstractApplication.AppInformation.AppName;
             if (wasRefreshed)
             {

@@ -21,9 +21,9 @@ namespace AntiRansomware.ABCoreViewsNoMVVM
         /// Must be called before the close button is clicked; until then _closeAction is null and
         /// the click throws.
         /// </summary>
-        public void InitialValues(bool watcherPaused, string state, string incidentFree ,System.Action<object, RoutedEventArgs> raisec)
+        public void InitialValues(bool watcherPaused, string state, string incidentFree ,System.Action<object, RoutedEventArgs> closeAction)
         {
-            _closeAction = raisec;
+            _closeAction = closeAction;
 
             LabelState.Content = state;
             ParagraphIncident.Text = incidentFree;

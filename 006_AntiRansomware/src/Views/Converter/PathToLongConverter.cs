@@ -25,23 +25,23 @@ namespace AntiRansomware.Views.Converter
             }
             // Default display width when the binding parameter is missing or not an integer.
             var maxSize = 24;
-            int isInt;
-            if (int.TryParse(parameter as string, out isInt))
+            int parsedSize;
+            if (int.TryParse(parameter as string, out parsedSize))
             {
                 // Capped at the path length, so a parameter larger than the path leaves the path
                 // unshortened.
-                maxSize = Math.Min(isInt, path.Length);
+                maxSize = Math.Min(parsedSize, path.Length);
             }
             if (directory!=null)
             {
                 if (path.Length > maxSize)
                 {
-                    const string remove = "...";
+                    const string ellipsis = "...";
                     var root = directory.Root.FullName;
                     // Example: maxSize 24 and root "C:\" (3 chars) leave 24 - 3 - 3 = 18 trailing
                     // characters after "C:\...".
-                    var remainLength = Math.Max(0, maxSize - root.Length - remove.Length);
-                    return root + remove + path.Substring(path.Length - remainLength);
+                    var remainLength = Math.Max(0, maxSize - root.Length - ellipsis.Length);
+                    return root + ellipsis + path.Substring(path.Length - remainLength);
                 }
                 else
                 {
