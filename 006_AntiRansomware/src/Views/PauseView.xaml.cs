@@ -21,18 +21,12 @@ namespace AntiRansomware.Views
         /// <param name="e"></param>
         private void BreakDurationCombobox_DropDownOpened(object sender, EventArgs e)
         {
-            // The sender is the combo box, so the view is this one.
-            PauseView view = this;
+            // A DataContext other than a PauseViewModel leaves TimeSelected untouched.
+            PauseViewModel model = (DataContext as PauseViewModel);
 
-            if(view != null)
+            if(model != null)
             {
-                // A DataContext other than a PauseViewModel leaves TimeSelected untouched.
-                PauseViewModel model = (view.DataContext as PauseViewModel);
-
-                if(model != null)
-                {
-                    model.TimeSelected = true;
-                }
+                model.TimeSelected = true;
             }
         }
     }
