@@ -77,7 +77,7 @@ namespace AntiRansomware.Service
         }
 
         /// <summary>
-        /// Removes the autostaert entry from the TaskScheduler
+        /// Removes the autostart entry from the TaskScheduler
         /// </summary>
         public bool RemoveTask()
         {

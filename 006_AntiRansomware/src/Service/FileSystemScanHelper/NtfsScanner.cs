@@ -85,7 +85,7 @@ namespace AntiRansomware.Service.FileSystemScanHelper
             entry.ParentId = (ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.FileReferenceToParent, contentOffset);
             entry.AllocatedSize = ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.AllocatedSize, contentOffset);
             entry.Attributes = TransformAttributes((MftAttributeFileFlags)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.FileFlags, contentOffset));
-            // attention: we will discard the attributes stored in the index allocation because they mostliy contain zeros!
+            // attention: we will discard the attributes stored in the index allocation because they mostly contain zeros!
             if (entry.LastAccessTime == DateTime.MinValue)
                 entry.LastAccessTime = ByteOrderConverter.NtfsFileTimeToDateTime(
                     (ulong)ByteOrderConverter.LittleEndianToLong(mftEntry, MftAttributeFile.FileAccessTime, contentOffset));
