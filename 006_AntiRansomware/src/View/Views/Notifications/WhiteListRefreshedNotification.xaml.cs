@@ -51,10 +51,10 @@ namespace AntiRansomware.View.Views.Notifications
         /// </summary>
         /// <param name="version"></param>
         /// <param name="wasRefreshed"></param>
-        /// <param name="raisec"></param>
-        public void InitialValues(Version version, bool wasRefreshed, Action<Object, RoutedEventArgs> raisec)
+        /// <param name="closeAction"></param>
+        public void InitialValues(Version version, bool wasRefreshed, Action<Object, RoutedEventArgs> closeAction)
         {
-            _closeAction = raisec;
+            _closeAction = closeAction;
             // wasRefreshed only chooses the text: "refreshed" or "already up to date". Both get
             // the version.
             if(wasRefreshed)

@@ -62,9 +62,9 @@ namespace AntiRansomware.View.Views.Notifications
         /// <param name="watcherPaused"></param>
         /// <param name="state"></param>
         /// <param name="incidentFree"></param>
-        public void InitialValues(bool watcherPaused, String state, String incidentFree, Action<Object, RoutedEventArgs> raisec)
+        public void InitialValues(bool watcherPaused, String state, String incidentFree, Action<Object, RoutedEventArgs> closeAction)
         {
-            _closeAction = raisec;
+            _closeAction = closeAction;
             // All three values are stored as passed, without checks. The caller keeps
             // watcherPaused and state in step, and none of them raises a change notice.
             this.IsPaused = watcherPaused;
