@@ -17,10 +17,10 @@ namespace AntiRansomware.Service
         {
             var localQueryResults = new List<EventLogEntry>();
 
-            using var logRemote = new EventLog("Security", Environment.MachineName);
+            using var securityLog = new EventLog("Security", Environment.MachineName);
             // Number of 5000-entry chunks is fixed from this count, but each loop takes a fresh
             // snapshot, so entries written meanwhile are searched only up to the last chunk end.
-            var count = logRemote.Entries.Count;
+            var count = securityLog.Entries.Count;
 
             var tasks = new List<Task>();
             var compareTime = System.DateTime.Now.AddMinutes(-20);
@@ -29,11 +29,11 @@ namespace AntiRansomware.Service
 
             for (var index = 0; index < count; index += steps)
             {
-                var entriesCount = logRemote.Entries.Count;
+                var entriesCount = securityLog.Entries.Count;
                 // Each task gets its own copy of the entries, so tasks never read the live log
                 // collection while it grows.
                 var backupEvents = new EventLogEntry[entriesCount];
-                logRemote.Entries.CopyTo(backupEvents, 0);
+                securityLog.Entries.CopyTo(backupEvents, 0);
                 var startIndex = index;
 
                 var newTask = new Task(() =>
@@ -71,7 +71,7 @@ namespace AntiRansomware.Service
             return regex.Matches(eventMessage)[1].Groups[1].Value.Trim();
         }
 
-        public static List<EventLogEntry> CheckList(EventLogEntry[] remoteEventLogs, int startIndex, int count, System.DateTime compareTime, string filename, int steps)
+        public static List<EventLogEntry> CheckList(EventLogEntry[] entries, int startIndex, int count, System.DateTime compareTime, string filename, int steps)
         {
             var result = new List<EventLogEntry>();
 
@@ -79,7 +79,7 @@ namespace AntiRansomware.Service
             // the third chunk is 10000 to 11999.
             for (int innerIndex = startIndex; innerIndex < System.Math.Min(startIndex + steps, count); ++innerIndex)
             {
-                var eventEntry = remoteEventLogs[innerIndex];
+                var eventEntry = entries[innerIndex];
                 if (eventEntry.InstanceId == 4656 && eventEntry.TimeGenerated > compareTime && eventEntry.Message.Contains(filename))
                 {
                     result.Add(eventEntry);
